@@ -92,15 +92,15 @@ internal sealed class CoinController : MonoBehaviour
 	}
 	void InitializePos()
 	{
-		// Awake runs before the first OnEnable. The first enable records the world position, and
-		// every later enable puts the coin back at that recorded position.
+		// Awake runs before the first OnEnable. The first enable records the position in the group,
+		// and every later enable puts the coin back at that place wherever the group now stands.
 		if(IsPositionInitialized)
 		{
-			transform.position = Position;
+			transform.localPosition = Position;
 		}
 		else
 		{
-			Position = transform.position;
+			Position = transform.localPosition;
 			IsPositionInitialized = true;
 		}
 	}

@@ -333,7 +333,7 @@ sealed class GameStateManager : MonoBehaviour
 
         PlayerCarManScript.CurrentPlayerCar.ThisPlayerMovement.SetToDefaultSpeed();
 
-        SetGameStateTo(GameStates.StartGame);
+        // The state stays Restart, so the reloaded scene's request for StartGame runs its countdown.
         CurrentScene = (SceneStates)Application.loadedLevel;
     }
 
@@ -347,6 +347,7 @@ sealed class GameStateManager : MonoBehaviour
 
         CoinSystemScript.RefreshCurrentCoinLabels();
         ScoreSys.RefreshTotalScoreLabels();
+        ScoreSys.CalculateHighscore();
 
         SoundControl.StopAmbianceSound();
         SoundControl.OilEffect.Stop();

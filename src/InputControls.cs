@@ -166,6 +166,7 @@ public class InputControls : MonoBehaviour
     {
         if (GameStateManager.CurrentGameState == GameStateManager.GameStates.Playing)
         {
+            UpdateNitroSwipeInput();
             if (PassengerSaverControl.IsPassengerSaverActive && PassengerSaverControl.InYellowArea)
             {
                 UpdatePassengerSaverInput();

@@ -367,7 +367,7 @@ sealed class PlayerCarSelection : MonoBehaviour {
 			GameStateManager.selectedMetrobusNum = OnFocusCar.PriorityNumber;
 			
 			// The coin total sent is the balance after spending.
-			AtomAnalyticsSystem.AtomAnalytics.SendCustomEvent(new string[] {"P", OnFocusCar.MarketName, OnFocusCar.Cost.ToString(),CoinSystem.Instance.TotalCoinCount.ToString()});
+			MelvoLiaSystem.MelvoLia.SendCustomEvent(new string[] {"P", OnFocusCar.MarketName, OnFocusCar.Cost.ToString(),CoinSystem.Instance.TotalCoinCount.ToString()});
 		}
 	}
 	

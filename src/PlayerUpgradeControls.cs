@@ -462,7 +462,16 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
 
 	internal void UpgradeMaxSpeed ()
 	{
+                if (CoinSystem.Instance.IsEnoughCoin(this.CurrentMaxSpeedCost))
+                {
+                        CoinSystem.Instance.SpendCoin(this.CurrentMaxSpeedCost);
+                        CoinSystem.Instance.RefreshMenuTotalCoinLabels();
 
+                        PlayerCarSelection.Instance.OnFocusCar.GetComponent<PlayerUpgradeData>().UpgradeMaxSpeed();
+
+                        SetUpgradeProperties();
+                }
+                else { Debug.Log("Not enough coin for max speed upgrade"); }
 	}
 
 	internal void UpgradeHandling ()

@@ -119,6 +119,7 @@ internal sealed class Tutorial : MonoBehaviour
     {
         this.tutStep = 0;
         this.passedTime = Time.realtimeSinceStartup;
+        GameStateMan.IsTutorialActive = true;
         this.NextStep();
         Time.timeScale = 0.0f;
     }
@@ -155,9 +156,10 @@ internal sealed class Tutorial : MonoBehaviour
         }
         else if (this.tutStep == 2)
         {
-            // The last step clears the first-play flag, restores normal time and deactivates this
+            // The last step clears the first-play and tutorial flags, restores normal time and deactivates this
             // object. That stops Update, and the next enable starts over at step 0.
             GameStateMan.IsFirstPlay = false;
+            GameStateMan.IsTutorialActive = false;
             Time.timeScale = 1.0f;
             this.gameObject.SetActive(false);
         }

@@ -533,12 +533,12 @@ public class UIManager : MonoBehaviour
 
         if (IsBestDistance())
         {
-            // A score is only sent when it beats the stored best. This method does not write
-            // BestDistance.
+            // A score is only sent when it beats the stored best, which it then replaces.
             Social.ReportScore(CurrentDistance, "YOUR_LEADERBOARD_ID", (bool success) =>
             {
                 return;
             });
+            BestDistance = CurrentDistance;
         }
     }
 

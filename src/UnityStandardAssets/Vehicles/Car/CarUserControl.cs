@@ -65,7 +65,7 @@ namespace UnityStandardAssets.Vehicles.Car
 			else
 				Resume();
 				
-			if (inputControl.InputType == InputControls.InputTypes.Keyboard)
+			if (inputControl.InputType == InputControls.InputTypes.Button)
 			{
 					m_Car.Move(inputControl.ActiveInputValue * inputControl.InputReverseValue, acc * PlayerCarMan.CurrentPlayerCar.Acceleration, brake, handbrake, PlayerCarMan.CurrentPlayerCar.Handling / 8f, false);
 			}
@@ -93,7 +93,7 @@ namespace UnityStandardAssets.Vehicles.Car
             // 30% of the way to the target.
             float speed = 15;
 
-            if (inputControl.InputType == InputControls.InputTypes.Keyboard)
+            if (inputControl.InputType == InputControls.InputTypes.Button)
             {
                 if (InputControls.ButtonInputValue == -1)
                 {

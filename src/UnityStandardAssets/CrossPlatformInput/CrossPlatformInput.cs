@@ -1,0 +1,4 @@
+// CarUserControl imports this namespace and calls nothing from it.
+namespace UnityStandardAssets.CrossPlatformInput
+{
+}
