@@ -8,8 +8,8 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>
-/// Starts the program as the example does, on empty prefs and a seeded random generator, and
-/// feeds it the player's typed commands.
+/// Starts the program as the example does, on empty prefs, fresh static state and a seeded
+/// random generator, and feeds it the player's typed commands.
 /// </summary>
 public abstract class GameTest
 {
@@ -22,8 +22,9 @@ public abstract class GameTest
         {
             foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
                 if (!f.IsLiteral && !f.IsInitOnly && !type.ContainsGenericParameters) f.SetValue(null, null);
-            type.TypeInitializer?.Invoke(null, null);
         }
+        GameStateManager.IsFirstOpen = true;
+        CarMain.canSendInput = true;
         EngineHost.Output = Log;
         UnityEngine.Random.InitState(7);
         Scenes.Register();
