@@ -194,11 +194,16 @@ public class DrivingTests : GameTest
         Assert.Equal(5, CoinSystem.Instance.CurrentCoinCountGo);
         Assert.Equal("5", Label("CoinLabel"));
         Assert.Contains("sound: CollectCoin", Log.ToString());
+        Do("wait 3");
+        Assert.Contains(EngineHost.Scene().First(go => go.name == "CoinGroup1"), CoinGenerator.Instance.CoinPoolList);
+        CoinsAhead(1, 0f);
+        Do("wait 2");
+        Assert.Equal(10, CoinSystem.Instance.CurrentCoinCountGo);
 
         ObstacleAhead(RoadBlock);
         Do("wait 1");
-        Assert.Equal(15, PlayerPrefs.GetInt("TotalCoin"));
-        Assert.Equal("15", Label("TotalCoinLabel"));
+        Assert.Equal(20, PlayerPrefs.GetInt("TotalCoin"));
+        Assert.Equal("20", Label("TotalCoinLabel"));
     }
 
     [Fact]
