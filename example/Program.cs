@@ -1,7 +1,9 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Diagnostics;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 
 /// <summary>
@@ -24,8 +26,11 @@ public static class Program
     {
         CultureInfo.DefaultThreadCurrentCulture = CultureInfo.InvariantCulture;
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        realTime = true;
         EngineHost.Reset();
         PlayerPrefs.Load(PrefsPath());
+        // A fixed seed repeats a run's road layout: $BUS_GAME_SEED.
+        if (int.TryParse(Environment.GetEnvironmentVariable("BUS_GAME_SEED"), out int seed)) UnityEngine.Random.InitState(seed);
         Scenes.Register();
         EngineHost.LoadFirstScene(Scenes.Menu);
         Run(1);
@@ -40,13 +45,21 @@ public static class Program
             if (error != null) Console.WriteLine(error);
             else if (!EngineHost.QuitRequested) Console.WriteLine(ScreenText());
         }
-        EngineHost.Step();
     }
+
+    /// <summary>The program plays in real time, as a device would; the tests step as fast as they can.</summary>
+    private static bool realTime;
 
     /// <summary>Runs the given number of frames, stopping if the game quits.</summary>
     public static void Run(int frames)
     {
-        for (int i = 0; i < frames && !EngineHost.QuitRequested; i++) EngineHost.Step();
+        Stopwatch clock = Stopwatch.StartNew();
+        for (int i = 0; i < frames && !EngineHost.QuitRequested; i++)
+        {
+            EngineHost.Step();
+            TimeSpan left = TimeSpan.FromSeconds((i + 1) * EngineHost.FrameTime) - clock.Elapsed;
+            if (realTime && left > TimeSpan.Zero) Thread.Sleep(left);
+        }
     }
 
     /// <summary>Carries out one typed command; returns an error text, or null.</summary>
@@ -136,6 +149,17 @@ public static class Program
         return null;
     }
 
+    /// <summary>What the player sees on the road: obstacles, coins, pickups and passenger savers.</summary>
+    private static string Thing(GameObject go)
+    {
+        if (go.GetComponent<ObstacleProperties>() is ObstacleProperties obstacle) return obstacle.ObstacleType.ToString();
+        if (go.GetComponent<PickupProperties>() is PickupProperties pickup) return pickup.PickupType + " pickup";
+        if (go.GetComponent<PassengerSaverBehaviour>() is PassengerSaverBehaviour saver) return saver.SaverName;
+        if (go.GetComponent<CoinProperties>() == null) return null;
+        int coins = Enumerable.Range(0, go.transform.childCount).Count(i => go.transform.GetChild(i).gameObject.activeSelf);
+        return coins == 0 ? null : coins + " coins";
+    }
+
     /// <summary>What a player would see: scene, state, open menu, bus, labels and sliders.</summary>
     public static string ScreenText()
     {
@@ -145,7 +169,15 @@ public static class Program
         text.AppendFormat("[{0}] state: {1}, menu: {2}, time: {3:F2}s", scene, GameStateManager.CurrentGameState, ui != null ? ui.CurrentMenu.ToString() : "-", Time.time);
         PlayerCarManager cars = UnityEngine.Object.FindObjectOfType(typeof(PlayerCarManager)) as PlayerCarManager;
         if (Application.loadedLevel == 1 && cars != null && cars.CurrentPlayerCar != null)
-            text.AppendFormat("\n  bus {0} at x {1:F1}, z {2:F1}", cars.CurrentPlayerCar.MarketName, cars.CurrentPlayerCar.transform.position.x, cars.CurrentPlayerCar.transform.position.z);
+        {
+            Vector3 bus = cars.CurrentPlayerCar.transform.position;
+            text.AppendFormat("\n  bus {0} at x {1:F1}, z {2:F1}", cars.CurrentPlayerCar.MarketName, bus.x, bus.z);
+            string[] road = EngineHost.Scene().Where(g => g.activeInHierarchy && g.transform.parent == null)
+                .Select(g => (thing: Thing(g), x: g.transform.position.x, dz: g.transform.position.z - bus.z))
+                .Where(t => t.thing != null && t.dz > -5f && t.dz < 100f).OrderBy(t => t.dz)
+                .Select(t => string.Format("{0} at x {1:F1}, {2:F0} m", t.thing, t.x, t.dz)).ToArray();
+            if (road.Length > 0) text.Append("\n  ahead: " + string.Join("; ", road));
+        }
         string[] buttons = EngineHost.Scene().Where(g => g.activeInHierarchy && g.GetComponent<UIButton>() != null && g.GetComponent<UIButton>().onClick.Count > 0)
                                              .Select(g => g.name).Distinct().ToArray();
         if (buttons.Length > 0) text.Append("\n  buttons: " + string.Join(", ", buttons));
