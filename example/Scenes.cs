@@ -119,16 +119,94 @@ internal static class Scenes
         return icons;
     }
 
+    /// <summary>The managers both scenes hold, with the references they share.</summary>
+    private sealed class Core
+    {
+        public GameStateManager Gsm;
+        public UIManager Ui;
+        public Transform UiRoot;
+        public SoundControls Sounds;
+        public InputControls Input;
+        public CoinSystem Coins;
+        public ScoreSystem Score;
+        public PlayerCarManager Cars;
+        public PlayerUpgradeControls Upgrades;
+        public GameObject[] Icons;
+    }
+
+    private static Core Begin(GameStateManager.SceneStates scene)
+    {
+        Core c = new Core { Gsm = Add<GameStateManager>("GameStateManager") };
+        c.Gsm.CurrentScene = scene;
+        c.UiRoot = Obj("UI Root").transform;
+        c.Ui = Add<UIManager>("UIManager");
+        return c;
+    }
+
+    /// <summary>
+    /// Sound, swipes, input, coins, score, the car manager and level progress (its bar under hud,
+    /// the bus icons under iconPanel), wired to each other; each scene adds its own labels.
+    /// </summary>
+    private static void Managers(Core c, Transform hud, Transform iconPanel)
+    {
+        c.Sounds = Sounds(c.Gsm);
+        SwipeManager swipe = Add<SwipeManager>("SwipeManager");
+        swipe.SwipeScreenArea = 8;
+        c.Input = Add<InputControls>("InputControls");
+        c.Coins = Add<CoinSystem>("CoinSystem");
+        c.Score = Add<ScoreSystem>("ScoreSystem");
+        c.Cars = Add<PlayerCarManager>("PlayerCarManager");
+        c.Cars.CarMainData = c.Cars.gameObject.AddComponent<CarMain>();
+        c.Upgrades = Add<PlayerUpgradeControls>("PlayerUpgradeControls");
+        c.Icons = Icons(iconPanel);
+
+        c.Upgrades.LevelNumLabel = new[] { Label("LevelLabel", hud) };
+        c.Upgrades.ProgressBarGo = Obj("ProgressBarGo", hud);
+        c.Upgrades.ProgressBar = Add<UIProgressBar>("ProgressBar", c.Upgrades.ProgressBarGo.transform);
+        c.Upgrades.StarParticle = Obj("StarParticle", hud).AddComponent<ParticleSystem>();
+        c.Upgrades.TargetLevelScore = 30;
+        c.Upgrades.MetrobusIcons = c.Icons;
+        c.Upgrades.PlayerCarMan = c.Cars;
+        c.Upgrades.ScoreSys = c.Score;
+        c.Upgrades.UiMan = c.Ui;
+
+        c.Ui.GameStateMan = c.Gsm;
+        c.Ui.InputControl = c.Input;
+        c.Ui.PlayerCarMan = c.Cars;
+
+        c.Input.SwipeManagerScript = swipe;
+        c.Input.PlayerCarManScript = c.Cars;
+        c.Input.UiManagerScript = c.Ui;
+        c.Input.GameStateManScript = c.Gsm;
+        c.Input.SoundControl = c.Sounds;
+
+        c.Coins.CurrentCoinLabels = new UILabel[0];
+        c.Coins.InGameTotalCoinLabels = new UILabel[0];
+        c.Coins.MenuTotaCoinLabels = new UILabel[0];
+        c.Coins.PlayerCarMan = c.Cars;
+        c.Coins.SoundControl = c.Sounds;
+
+        c.Score.CoinScoreLabels = new UILabel[0];
+        c.Score.SavedPassengerLabels = new UILabel[0];
+        c.Score.TotalScoreLabels = new UILabel[0];
+        c.Score.HighscoreLabels = new UILabel[0];
+        c.Score.UiMan = c.Ui;
+
+        c.Gsm.UiManagerScript = c.Ui;
+        c.Gsm.PlayerCarManScript = c.Cars;
+        c.Gsm.CoinSystemScript = c.Coins;
+        c.Gsm.ScoreSys = c.Score;
+        c.Gsm.SoundControl = c.Sounds;
+        c.Gsm.PlayerUpgradeControl = c.Upgrades;
+    }
+
     // ------------------------------------------------------------------ scnMenu
 
     private static void BuildMenu()
     {
-        GameStateManager gsm = Add<GameStateManager>("GameStateManager");
-        gsm.CurrentScene = GameStateManager.SceneStates.MainMenu;
+        Core c = Begin(GameStateManager.SceneStates.MainMenu);
         Add<Camera>("MainCamera").tag = "MainCamera";
-
-        Transform ui = Obj("UI Root").transform;
-        UIManager uim = Add<UIManager>("UIManager");
+        Transform ui = c.UiRoot;
         GameObject main = Obj("PanelMainMenu", ui, false);
         GameObject market = Obj("PanelMarket", ui, false);
         GameObject loading = Obj("PanelLoading", ui, false);
@@ -139,11 +217,6 @@ internal static class Scenes
         UILabel mainCoins = Label("TotalCoinLabel", main.transform);
         UILabel highscore = Label("HighscoreLabel", main.transform);
         UILabel fps = Label("FpsLabel", main.transform);
-        UILabel mainLevel = Label("LevelLabel", main.transform);
-        GameObject progressGo = Obj("ProgressBarGo", main.transform);
-        UIProgressBar progress = Add<UIProgressBar>("ProgressBar", progressGo.transform);
-        GameObject[] icons = Icons(main.transform);
-        ParticleSystem star = Obj("StarParticle", main.transform).AddComponent<ParticleSystem>();
         Button("ButtonPlay", main.transform);
         Button("ButtonPlayDoubleTap", main.transform).GetComponent<ButtonEvents>().DoubleTapInterval = 0.3f;
         Button("ButtonOptions", main.transform);
@@ -185,24 +258,15 @@ internal static class Scenes
         UIButton arrowIcon = Add<UIButton>("ArrowIcon", options.transform);
         UIButton accIcon = Add<UIButton>("AccIcon", options.transform);
 
-        SoundControls sounds = Sounds(gsm);
-        sounds.MusicSlider = music;
-        sounds.SoundFxSlider = soundFx;
-
-        SwipeManager swipe = Add<SwipeManager>("SwipeManager");
-        swipe.SwipeScreenArea = 8;
-        InputControls input = Add<InputControls>("InputControls");
-        CoinSystem coins = Add<CoinSystem>("CoinSystem");
-        ScoreSystem score = Add<ScoreSystem>("ScoreSystem");
-        PlayerCarManager pcm = Add<PlayerCarManager>("PlayerCarManager");
-        pcm.CarMainData = pcm.gameObject.AddComponent<CarMain>();
+        Managers(c, main.transform, main.transform);
+        c.Sounds.MusicSlider = music;
+        c.Sounds.SoundFxSlider = soundFx;
         PlayerCarSelection selection = Add<PlayerCarSelection>("PlayerCarSelection");
-        PlayerUpgradeControls upgrades = Add<PlayerUpgradeControls>("PlayerUpgradeControls");
 
         var cars = new PlayerCarData[Buses.Length];
-        for (int i = 0; i < Buses.Length; i++) cars[i] = Bus(Buses[i], pcm, icons[i], true);
-        pcm.PlayerCars = cars;
-        pcm.CurrentPlayerCar = cars[0];
+        for (int i = 0; i < Buses.Length; i++) cars[i] = Bus(Buses[i], c.Cars, c.Icons[i], true);
+        c.Cars.PlayerCars = cars;
+        c.Cars.CurrentPlayerCar = cars[0];
 
         GameObject glow = Obj("SelectedGlow");
         glow.AddComponent<Renderer>();
@@ -221,6 +285,7 @@ internal static class Scenes
         selection.MaxSpeedInGame = 160;
         selection.MaxHandlingInGame = 16;
 
+        PlayerUpgradeControls upgrades = c.Upgrades;
         upgrades.CarNameLabel = carName;
         upgrades.NitroCostLabel = nitroCost;
         upgrades.NitroUpgradeButton = upNitro.gameObject;
@@ -231,16 +296,8 @@ internal static class Scenes
         upgrades.HandlingCostLabel = handlingCost;
         upgrades.HandlingUpgradeButton = upHandling.gameObject;
         upgrades.HandlingSlider = handlingSlider;
-        upgrades.PlayerCarMan = pcm;
-        upgrades.ScoreSys = score;
-        upgrades.UiMan = uim;
-        upgrades.LevelNumLabel = new[] { mainLevel };
-        upgrades.ProgressBar = progress;
-        upgrades.TargetLevelScore = 30;
-        upgrades.MetrobusIcons = icons;
-        upgrades.StarParticle = star;
-        upgrades.ProgressBarGo = progressGo;
 
+        UIManager uim = c.Ui;
         uim.PanelMainMenu = main;
         uim.PanelMarket = market;
         uim.PanelLoading = loading;
@@ -249,36 +306,11 @@ internal static class Scenes
         uim.AccControlButton = accControl;
         uim.ArrowIconButton = arrowIcon;
         uim.AccIconButton = accIcon;
-        uim.GameStateMan = gsm;
-        uim.InputControl = input;
-        uim.PlayerCarMan = pcm;
 
-        input.SwipeManagerScript = swipe;
-        input.PlayerCarManScript = pcm;
-        input.PlayerCarSelectScript = selection;
-        input.UiManagerScript = uim;
-        input.GameStateManScript = gsm;
-        input.SoundControl = sounds;
-        input.DoubleTapInterval = 0.3f;
-
-        coins.MenuTotaCoinLabels = new[] { mainCoins, marketCoins };
-        coins.CurrentCoinLabels = new UILabel[0];
-        coins.InGameTotalCoinLabels = new UILabel[0];
-        coins.PlayerCarMan = pcm;
-        coins.SoundControl = sounds;
-
-        score.CoinScoreLabels = new UILabel[0];
-        score.SavedPassengerLabels = new UILabel[0];
-        score.TotalScoreLabels = new UILabel[0];
-        score.HighscoreLabels = new[] { highscore };
-        score.UiMan = uim;
-
-        gsm.UiManagerScript = uim;
-        gsm.PlayerCarManScript = pcm;
-        gsm.CoinSystemScript = coins;
-        gsm.ScoreSys = score;
-        gsm.SoundControl = sounds;
-        gsm.PlayerUpgradeControl = upgrades;
+        c.Input.PlayerCarSelectScript = selection;
+        c.Input.DoubleTapInterval = 0.3f;
+        c.Coins.MenuTotaCoinLabels = new[] { mainCoins, marketCoins };
+        c.Score.HighscoreLabels = new[] { highscore };
 
         Add<IABilling>("IABilling");
         GameCenterManager gameCenter = Add<GameCenterManager>("GameCenterManager");
@@ -316,11 +348,10 @@ internal static class Scenes
 
     private static void BuildGame()
     {
-        GameStateManager gsm = Add<GameStateManager>("GameStateManager");
-        gsm.CurrentScene = GameStateManager.SceneStates.Game;
-
-        Transform ui = Obj("UI Root").transform;
-        UIManager uim = Add<UIManager>("UIManager");
+        Core c = Begin(GameStateManager.SceneStates.Game);
+        GameStateManager gsm = c.Gsm;
+        UIManager uim = c.Ui;
+        Transform ui = c.UiRoot;
         GameObject hub = Obj("PanelHub", ui, false);
         GameObject intro = Obj("PanelIntro", ui, false);
         GameObject loading = Obj("PanelLoading", ui, false);
@@ -339,10 +370,6 @@ internal static class Scenes
         UILabel distance = Label("DistanceLabel", hub.transform);
         UILabel hubCoins = Label("CoinLabel", hub.transform);
         UILabel hubTotal = Label("TotalCoinLabel", hub.transform);
-        UILabel hubLevel = Label("LevelLabel", hub.transform);
-        GameObject progressGo = Obj("ProgressBarGo", hub.transform);
-        UIProgressBar progress = Add<UIProgressBar>("ProgressBar", progressGo.transform);
-        ParticleSystem star = Obj("StarParticle", hub.transform).AddComponent<ParticleSystem>();
         UIButton nitro = Button("ActivateNitro", hub.transform);
         nitro.gameObject.AddComponent<UISprite>();
         Button("ButtonPause", hub.transform);
@@ -408,7 +435,6 @@ internal static class Scenes
         Button("ButtonUpgradeBack", nitroUp.transform);
         Button("ButtonUpgradeBack", handlingUp.transform);
         Button("ButtonUpgradeBack", maxSpeedUp.transform);
-        GameObject[] icons = Icons(gameOver.transform);
 
         // Tutorial
         GameObject tutorialGo = Obj("Tutorial", ui, false);
@@ -422,17 +448,14 @@ internal static class Scenes
         tutorial.GameStateMan = gsm;
 
         // Managers
-        SoundControls sounds = Sounds(gsm);
-        SwipeManager swipe = Add<SwipeManager>("SwipeManager");
-        swipe.SwipeScreenArea = 8;
-        InputControls input = Add<InputControls>("InputControls");
-        CoinSystem coins = Add<CoinSystem>("CoinSystem");
-        ScoreSystem score = Add<ScoreSystem>("ScoreSystem");
-        PlayerCarManager pcm = Add<PlayerCarManager>("PlayerCarManager");
-        pcm.CarMainData = pcm.gameObject.AddComponent<CarMain>();
+        Managers(c, hub.transform, gameOver.transform);
+        SoundControls sounds = c.Sounds;
+        InputControls input = c.Input;
+        CoinSystem coins = c.Coins;
+        ScoreSystem score = c.Score;
+        PlayerCarManager pcm = c.Cars;
         PickupControls pickups = Add<PickupControls>("PickupControls");
         ObstacleControls obstacleControls = Add<ObstacleControls>("ObstacleControls");
-        PlayerUpgradeControls upgrades = Add<PlayerUpgradeControls>("PlayerUpgradeControls");
         PassengerSaverControls saverControls = Add<PassengerSaverControls>("PassengerSaverControls");
         PassengerSaverGenerator saverGen = Add<PassengerSaverGenerator>("PassengerSaverGenerator");
         // Wakes after the car manager and the saver generator, and lays the first roads then.
@@ -459,7 +482,7 @@ internal static class Scenes
         var cars = new PlayerCarData[Buses.Length];
         for (int i = 0; i < Buses.Length; i++)
         {
-            cars[i] = Bus(Buses[i], pcm, icons[i], false);
+            cars[i] = Bus(Buses[i], pcm, c.Icons[i], false);
             DriveParts(cars[i], pcm, input, uim, gsm, sounds, autoCam);
         }
         pcm.PlayerCars = cars;
@@ -486,9 +509,6 @@ internal static class Scenes
         uim.NitroUpgradePanel = nitroUp;
         uim.HandlingUpgradePanel = handlingUp;
         uim.MaxSpeedUpgradePanel = maxSpeedUp;
-        uim.GameStateMan = gsm;
-        uim.InputControl = input;
-        uim.PlayerCarMan = pcm;
         uim.PassengerSaverControl = saverControls;
 
         countdown.PlayerCarManagerScript = pcm;
@@ -496,25 +516,12 @@ internal static class Scenes
         introController.GameStateMan = gsm;
 
         input.PassengerSaverControl = saverControls;
-        input.SwipeManagerScript = swipe;
-        input.PlayerCarManScript = pcm;
-        input.UiManagerScript = uim;
-        input.GameStateManScript = gsm;
-        input.SoundControl = sounds;
-
         coins.CurrentCoinLabels = new[] { hubCoins, goCoins };
         coins.InGameTotalCoinLabels = new[] { hubTotal, repairTotal };
-        coins.MenuTotaCoinLabels = new UILabel[0];
         coins.RepairCarCoinLabel = repairCost;
-        coins.PlayerCarMan = pcm;
-        coins.SoundControl = sounds;
-
-        score.CoinScoreLabels = new UILabel[0];
-        score.SavedPassengerLabels = new UILabel[0];
         score.TotalScoreLabels = new[] { goScore };
         score.HighscoreLabels = new[] { goHighscore };
         score.PsControl = saverControls;
-        score.UiMan = uim;
 
         pickups.DoubleCoinDuration = 8;
         pickups.ShieldDuration = 8;
@@ -533,23 +540,7 @@ internal static class Scenes
         obstacleControls.ArrowRightTween = rightTween;
         obstacleControls.ButtonArrowRight = right;
 
-        upgrades.PlayerCarMan = pcm;
-        upgrades.ScoreSys = score;
-        upgrades.UiMan = uim;
-        upgrades.LevelNumLabel = new[] { hubLevel };
-        upgrades.ProgressBar = progress;
-        upgrades.TargetLevelScore = 30;
-        upgrades.MetrobusIcons = icons;
-        upgrades.StarParticle = star;
-        upgrades.ProgressBarGo = progressGo;
-
-        gsm.UiManagerScript = uim;
-        gsm.PlayerCarManScript = pcm;
-        gsm.CoinSystemScript = coins;
-        gsm.ScoreSys = score;
-        gsm.SoundControl = sounds;
         gsm.PassengerSaverControl = saverControls;
-        gsm.PlayerUpgradeControl = upgrades;
         gsm.TutorialGo = tutorialGo;
 
         // Passenger savers and passengers
@@ -634,15 +625,15 @@ internal static class Scenes
             props.GridArea = new Vector2(1, 1);
             props.CoinGenScript = coinGen;
             props.SoundControl = sounds;
-            for (int c = 0; c < 5; c++)
+            for (int n = 0; n < 5; n++)
             {
-                GameObject coin = Obj("Coin" + c, group.transform, true, 0f, c * 2f);
+                GameObject coin = Obj("Coin" + n, group.transform, true, 0f, n * 2f);
                 Box(coin, 1f, 1f, true, "Coin");
                 coin.AddComponent<SpinObject>().SpinSpeed = 180;
                 CoinController cc = coin.AddComponent<CoinController>();
                 cc.MultiplierType = g == 4 ? CoinController.MultiplierTypes.Double : CoinController.MultiplierTypes.Normal;
                 cc.Point = 5;
-                cc.IsLastCoin = c == 4;
+                cc.IsLastCoin = n == 4;
                 cc.PlayerCarManagerScript = pcm;
                 cc.PickupControlScript = pickups;
                 cc.CoinSystemScript = coins;

@@ -11,12 +11,11 @@ namespace UnityEngine
     {
         public bool enabled = true;
         public bool isTrigger;
-        public Vector3 center;
         public Vector3 size = Vector3.one;
 
         internal bool Overlaps(Collider other)
         {
-            Vector3 a = transform.position + center, b = other.transform.position + other.center;
+            Vector3 a = transform.position, b = other.transform.position;
             return System.Math.Abs(a.x - b.x) * 2f < size.x + other.size.x
                 && System.Math.Abs(a.y - b.y) * 2f < size.y + other.size.y
                 && System.Math.Abs(a.z - b.z) * 2f < size.z + other.size.z;

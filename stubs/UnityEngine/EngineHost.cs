@@ -30,7 +30,7 @@ namespace UnityEngine
         /// <summary>Where Debug.Log, sounds and the services' stand-ins print.</summary>
         public static TextWriter Output { get; set; } = Console.Out;
         public static bool QuitRequested { get; internal set; }
-        public static int FrameCount { get; private set; }
+        internal static int FrameCount { get; private set; }
 
         private sealed class Invocation
         {

@@ -63,16 +63,13 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        /// <summary>A copy of a game object with its components and children.</summary>
-        public static T Instantiate<T>(T original) where T : Object
+        /// <summary>A copy of a game object with its components and children, awake at once.</summary>
+        public static GameObject Instantiate(GameObject original)
         {
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            GameObject copy = source.CloneInto(null);
-            copy.name = source.name + "(Clone)";
+            GameObject copy = original.CloneInto(null);
+            copy.name = original.name + "(Clone)";
             EngineHost.WakeTree(copy);
-            if (original is GameObject) return copy as T;
-            int index = source.components.IndexOf(original as Component);
-            return copy.components[index] as T;
+            return copy;
         }
     }
 
@@ -132,11 +129,6 @@ namespace UnityEngine
             foreach (Component c in components)
                 if (!c.destroyed && c is T match) return match;
             return null;
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return components.FirstOrDefault(c => !c.destroyed && type.IsInstanceOfType(c));
         }
 
         public void SendMessage(string methodName)
