@@ -15,7 +15,7 @@ using UnityEngine;
 public static class Program
 {
     /// <summary>The prefs file: $BUS_GAME_PREFS, else a file in the user's application data.</summary>
-    public static string PrefsPath()
+    private static string PrefsPath()
     {
         string path = Environment.GetEnvironmentVariable("BUS_GAME_PREFS");
         if (!string.IsNullOrEmpty(path)) return path;

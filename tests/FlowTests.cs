@@ -119,7 +119,7 @@ public class FlowTests : GameTest
     }
 
     [Fact]
-    public void RepairWithoutEnoughCoinsOpensTheNotice()
+    public void RepairWithoutEnoughCoinsOpensTheNoticeAndBackGoesToGameOver()
     {
         Drive();
         Do("wait 3");
@@ -127,8 +127,8 @@ public class FlowTests : GameTest
         Do("wait 1", "click ButtonRepairCar");
         Assert.Equal(UIManager.Menus.RepairNotEnoughCoin, Menu);
         Assert.Equal(0, PlayerPrefs.GetInt("TotalCoin"));
-        Do("click ButtonOpenGameOverMenu");
-        Assert.Equal(GameStateManager.GameStates.GameOver, State);
+        Do("key escape");
+        Assert.Equal(UIManager.Menus.GameOverMenu, Menu);
     }
 
     [Fact]
