@@ -221,7 +221,6 @@ namespace UnityEngine
         {
             if (!c.routine.MoveNext())
             {
-                c.finished = true;
                 coroutines.Remove(c);
                 return;
             }
@@ -292,7 +291,7 @@ namespace UnityEngine
         {
             foreach (Coroutine c in coroutines.ToArray())
             {
-                if (c.finished || !coroutines.Contains(c)) continue;
+                if (!coroutines.Contains(c)) continue;
                 if (c.owner.destroyed) { coroutines.Remove(c); continue; }
                 if (FrameCount < c.resumeFrame || Time.time < c.resumeAt) continue;
                 Advance(c);

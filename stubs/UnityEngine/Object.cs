@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -246,7 +245,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal float resumeAt;
         internal int resumeFrame;
-        internal bool finished;
     }
 
     public class YieldInstruction { }
