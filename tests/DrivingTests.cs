@@ -60,7 +60,10 @@ public class DrivingTests : GameTest
     public void DistanceAchievementsAreReportedAtTheirBands()
     {
         Drive();
-        foreach (int metres in new[] { 1999, 2000, 5000, 10000 })
+        Bus.transform.position = new Vector3(0f, 0f, 1999f);
+        Program.Run(1);
+        Assert.DoesNotContain("achievement:", Log.ToString());
+        foreach (int metres in new[] { 2000, 5000, 10000 })
         {
             Bus.transform.position = new Vector3(0f, 0f, metres);
             Program.Run(1);
@@ -99,6 +102,10 @@ public class DrivingTests : GameTest
         Do("tilt 0", "wait 0.2");
         float x = Bus.transform.position.x;
         Do("wait 0.5");
+        Assert.Equal(x, Bus.transform.position.x, 2);
+
+        ObstacleAhead(RoadBlock);
+        Do("wait 1", "tilt -0.5", "wait 0.5");
         Assert.Equal(x, Bus.transform.position.x, 2);
     }
 
@@ -386,6 +393,9 @@ public class DrivingTests : GameTest
         for (int i = 0; i < 3000 && !PassengerSaverControls.Instance.IsPassengerSaverActive; i++) Program.Run(1);
         saver = PassengerSaverGenerator.Instance.SelectedPassengerSaver;
         string side = saver.transform.position.x < 0 ? "ButtonLeft" : "ButtonRight";
+        string away = side == "ButtonLeft" ? "ButtonRight" : "ButtonLeft";
+        Do("wait 2", "press " + away, "wait 0.5", "release " + away);
+        Assert.False(PassengerSaverControls.Instance.InYellowArea);
         Do("press " + side, "wait 1.5");
         Assert.Equal(GameStateManager.GameStates.RepairCarMenu, State);
         Assert.Equal(saver, Bus.CrashedObstacle);

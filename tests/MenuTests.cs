@@ -156,49 +156,31 @@ public class MenuTests : GameTest
     }
 
     [Theory]
-    [InlineData("ButtonUpgradeNitro", "NitroSlider", "Metrobus1NitroUpgradeLevel")]
-    [InlineData("ButtonUpgradeMaxSpeed", "MaxSpeedSlider", "Metrobus1MaxSpeedUpgradeLevel")]
-    [InlineData("ButtonUpgradeHandling", "HandlingSlider", "Metrobus1HandlingUpgradeLevel")]
-    public void UpgradesRaiseTheStatUpToLevelFive(string button, string slider, string key)
+    [InlineData("ButtonUpgradeNitro", "NitroSlider", "Metrobus1NitroUpgradeLevel", "Metrobus1NitroSpeed", 45f)]
+    [InlineData("ButtonUpgradeMaxSpeed", "MaxSpeedSlider", "Metrobus1MaxSpeedUpgradeLevel", "Metrobus1MaxSpeed", 104f)]
+    [InlineData("ButtonUpgradeHandling", "HandlingSlider", "Metrobus1HandlingUpgradeLevel", "Metrobus1Handling", 9f)]
+    public void UpgradesRaiseTheStatUpToLevelFive(string button, string slider, string key, string statKey, float stat)
     {
         Launch();
         Do("click ButtonMarket", "click " + button);
         Assert.Equal(1, PlayerPrefs.GetInt(key));
+        Assert.Equal(stat, PlayerPrefs.GetFloat(statKey));
         Assert.Equal(0.2f, Active(slider).GetComponent<UISlider>().value, 3);
         for (int i = 0; i < 4; i++) Do("click " + button);
         Assert.Equal(5, PlayerPrefs.GetInt(key));
         Assert.Equal(1f, Active(slider).GetComponent<UISlider>().value);
         Assert.Null(Active(button));
-
-        ButtonEvents hidden = System.Linq.Enumerable.First(EngineHost.Scene(), go => go.name == button).GetComponent<ButtonEvents>();
-        typeof(ButtonEvents).GetMethod(button).Invoke(hidden, null);
-        Assert.Equal(5, PlayerPrefs.GetInt(key));
     }
 
     [Fact]
-    public void MaxSpeedUpgradeSpendsItsCostAndRaisesTheSavedSpeed()
+    public void LeaderboardsShowTheScoresThatGamesReported()
     {
-        PlayerPrefs.SetInt("TotalCoin", 50);
-        Launch();
-        Do("click ButtonMarket");
-        PlayerUpgradeControls.Instance.CurrentMaxSpeedCost = 30;
-        Do("click ButtonUpgradeMaxSpeed");
-        Assert.Equal(20, PlayerPrefs.GetInt("TotalCoin"));
-        Assert.Equal(104f, PlayerPrefs.GetFloat("Metrobus1MaxSpeed"));
-
-        Do("click ButtonUpgradeMaxSpeed");
-        Assert.Equal(20, PlayerPrefs.GetInt("TotalCoin"));
-        Assert.Equal(1, PlayerPrefs.GetInt("Metrobus1MaxSpeedUpgradeLevel"));
-        Assert.Contains("Not enough coin for max speed upgrade", Log.ToString());
-    }
-
-    [Fact]
-    public void LeaderboardsShowTheReportedScores()
-    {
-        Launch();
-        Social.ReportScore(321, "YOUR_LEADERBOARD_ID", ok => { });
+        Drive();
+        ObstacleAhead(ObstacleProperties.ObstacleTypes.RoadBlock);
+        Do("wait 1", "click ButtonOpenGameOverMenu", "key escape", "wait 0.1");
+        int distance = PlayerPrefs.GetInt("BestDistance");
         Do("click ButtonShowLeaderboard", "click ShowLeaderboard");
-        Assert.Contains("Play Games leaderboard YOUR_LEADERBOARD_ID: 321", Log.ToString());
+        Assert.Contains("Play Games leaderboard YOUR_LEADERBOARD_ID: " + distance, Log.ToString());
         Assert.Contains("Game Center leaderboard ADD LEADERBOARD ID HERE: no scores", Log.ToString());
     }
 

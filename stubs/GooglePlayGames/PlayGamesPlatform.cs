@@ -13,11 +13,8 @@ namespace GooglePlayGames
             get { return instance ?? (instance = new PlayGamesPlatform()); }
         }
 
-        public static bool IsActive { get; private set; }
-
         public static PlayGamesPlatform Activate()
         {
-            IsActive = true;
             Debug.Log("Play Games activated");
             return Instance;
         }

@@ -46,7 +46,7 @@ public class UIButtonColor : UIWidget
     public Color hover = Color.white;
     public Color pressed = Color.white;
     public Color disabledColor = Color.white;
-    public State state { get; private set; }
+    private State state;
 
     public void SetState(State newState, bool instant)
     {
@@ -110,18 +110,18 @@ public class UISlider : UIProgressBar { }
 public class UIPlaySound : MonoBehaviour
 {
     public AudioClip audioClip;
-    public float volume = 1f;
-    public float pitch = 1f;
 
+    /// <summary>Plays at NGUITools.soundVolume; at 0 nothing is heard.</summary>
     public void Play()
     {
-        NGUITools.PlaySound(audioClip, volume, pitch);
+        if (audioClip == null || NGUITools.soundVolume <= 0.01f) return;
+        Debug.Log("sound: " + audioClip.name);
     }
 }
 
 public abstract class UITweener : MonoBehaviour
 {
-    public float duration = 1f;
+    private float duration = 1f;
     protected float factor;
 
     public void ResetToBeginning()
@@ -154,14 +154,7 @@ public class TweenScale : UITweener
 
 public class TweenAlpha : UITweener
 {
-    public float from = 1f;
-    public float to = 1f;
-    public float value { get; private set; }
-
-    protected override void OnUpdate(float t)
-    {
-        value = from + (to - from) * t;
-    }
+    protected override void OnUpdate(float t) { }
 }
 
 public static class Localization
@@ -173,12 +166,6 @@ public static class NGUITools
 {
     /// <summary>Volume of every UIPlaySound; at 0 nothing is heard.</summary>
     public static float soundVolume { get; set; } = 1f;
-
-    public static void PlaySound(AudioClip clip, float volume, float pitch)
-    {
-        if (clip == null || volume * soundVolume <= 0.01f) return;
-        Debug.Log("sound: " + clip.name);
-    }
 
     public static void SetActive(GameObject go, bool state)
     {

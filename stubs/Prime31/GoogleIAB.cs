@@ -52,8 +52,6 @@ public static class GoogleIAB
     /// <summary>The store's response code for a purchase the user did not pay.</summary>
     public const int ResultUserCanceled = 1;
 
-    public static bool autoVerifySignatures { get; private set; }
-
     public static void init(string publicKey)
     {
         EngineHost.RunNextFrame(GoogleIABManager.RaiseBillingSupported);
@@ -65,7 +63,7 @@ public static class GoogleIAB
         EngineHost.RunNextFrame(() => GoogleIABManager.RaiseInventory(new List<GooglePurchase>(), info));
     }
 
-    public static void setAutoVerifySignatures(bool shouldVerify) { autoVerifySignatures = shouldVerify; }
+    public static void setAutoVerifySignatures(bool shouldVerify) { }
 
     public static void purchaseProduct(string sku)
     {

@@ -7,17 +7,12 @@ using UnityEngine.SocialPlatforms;
 
 namespace UnityEngine.SocialPlatforms
 {
-    public interface IAchievement
-    {
-        string id { get; }
-        double percentCompleted { get; }
-    }
+    public interface IAchievement { }
 
     public enum TimeScope { Today, Week, AllTime }
 
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -26,9 +21,7 @@ namespace UnityEngine.SocialPlatforms.GameCenter
 {
     public static class GameCenterPlatform
     {
-        public static bool showsCompletionBanner { get; private set; }
-
-        public static void ShowDefaultAchievementCompletionBanner(bool value) { showsCompletionBanner = value; }
+        public static void ShowDefaultAchievementCompletionBanner(bool value) { }
 
         public static void ShowLeaderboardUI(string leaderboardID, TimeScope timeScope)
         {
@@ -41,19 +34,12 @@ namespace UnityEngine
 {
     public static class Social
     {
-        private sealed class Achievement : IAchievement
-        {
-            public string id { get; set; }
-            public double percentCompleted { get; set; }
-        }
+        private sealed class Achievement : IAchievement { }
 
         private sealed class LocalUser : ILocalUser
         {
-            public bool authenticated { get; private set; }
-
             public void Authenticate(Action<bool> callback)
             {
-                authenticated = true;
                 Debug.Log("signed in: local player");
                 callback(true);
             }
@@ -61,7 +47,7 @@ namespace UnityEngine
 
         private static readonly Dictionary<string, double> progress = new Dictionary<string, double>();
         private static readonly Dictionary<string, List<long>> scores = new Dictionary<string, List<long>>();
-        private static LocalUser user = new LocalUser();
+        private static readonly LocalUser user = new LocalUser();
 
         public static ILocalUser localUser { get { return user; } }
 
@@ -84,7 +70,7 @@ namespace UnityEngine
 
         public static void LoadAchievements(Action<IAchievement[]> callback)
         {
-            callback(progress.Select(p => (IAchievement)new Achievement { id = p.Key, percentCompleted = p.Value }).ToArray());
+            callback(progress.Select(p => (IAchievement)new Achievement()).ToArray());
         }
 
         /// <summary>Prints the board's recorded scores, best first; any platform's board UI shows this.</summary>
@@ -98,7 +84,6 @@ namespace UnityEngine
         {
             progress.Clear();
             scores.Clear();
-            user = new LocalUser();
         }
     }
 }

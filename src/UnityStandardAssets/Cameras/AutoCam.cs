@@ -21,7 +21,6 @@ namespace UnityStandardAssets.Cameras
 
         private void FixedUpdate()
         {
-            if (m_Target == null) return;
             transform.position = Vector3.Lerp(transform.position, m_Target.position, Time.deltaTime * m_MoveSpeed);
         }
     }
