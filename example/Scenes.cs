@@ -204,6 +204,8 @@ internal static class Scenes
 
     private static void BuildMenu()
     {
+        // The bus selection wakes first: a menu that opens on the market shows its focused bus.
+        PlayerCarSelection selection = Add<PlayerCarSelection>("PlayerCarSelection");
         Core c = Begin(GameStateManager.SceneStates.MainMenu);
         Add<Camera>("MainCamera").tag = "MainCamera";
         Transform ui = c.UiRoot;
@@ -227,11 +229,11 @@ internal static class Scenes
         UILabel marketCoins = Label("TotalCoinLabel", market.transform);
         UILabel carName = Label("CarNameLabel", market.transform);
         UILabel levelNum = Label("LevelNumLabel", market.transform);
-        UILabel cost = Label("CostLabel", market.transform);
         UISlider menuNitro = Slider("MenuNitroSlider", market.transform);
         UISlider menuMaxSpeed = Slider("MenuMaxSpeedSlider", market.transform);
         UISlider menuHandling = Slider("MenuHandlingSlider", market.transform);
         UIButton purchase = Button("ButtonPurchaseCar", market.transform);
+        UILabel cost = Label("CostLabel", purchase.transform);
         UIButton purchaseAkarus = Button("ButtonPurchaseAkarus", market.transform, false);
         UIButton upNitro = Button("ButtonUpgradeNitro", market.transform);
         UIButton upMaxSpeed = Button("ButtonUpgradeMaxSpeed", market.transform);
@@ -261,7 +263,6 @@ internal static class Scenes
         Managers(c, main.transform, main.transform);
         c.Sounds.MusicSlider = music;
         c.Sounds.SoundFxSlider = soundFx;
-        PlayerCarSelection selection = Add<PlayerCarSelection>("PlayerCarSelection");
 
         var cars = new PlayerCarData[Buses.Length];
         for (int i = 0; i < Buses.Length; i++) cars[i] = Bus(Buses[i], c.Cars, c.Icons[i], true);

@@ -98,7 +98,7 @@ internal sealed class GameCenterManager : MonoBehaviour
     /// </summary>
     public void ShowLeaderboard()
     {
-        GameCenterPlatform.ShowLeaderboardUI("ADD LEADERBOARD ID HERE",
+        GameCenterPlatform.ShowLeaderboardUI(ScoreLeaderboardId,
             UnityEngine.SocialPlatforms.TimeScope.AllTime);
     }
 }

@@ -379,7 +379,7 @@ sealed class PlayerCarSelection : MonoBehaviour {
 			
 		OnFocusCar.CurrentState = PlayerCarData.States.Purhased;			
 		
-		NGUITools.SetActive(PurchaseButton, false);
+		NGUITools.SetActive(PurchaseAkarusButton, false);
 		
 		SelectOnFocusCar();
 		
@@ -412,6 +412,8 @@ sealed class PlayerCarSelection : MonoBehaviour {
 		SelectedGlow.GetComponent<Animation>().Play();
 		RefreshMenuUpgradeProperties();
 		LevelNumLabel.text = PlayerPrefs.GetInt(OnFocusCar.CarName + "LevelNum", 0).ToString();
+		PlayerUpgradeControls.Instance.SetCosts();
+		PlayerUpgradeControls.Instance.SetUpgradeProperties();
 		
 		// Buses whose MarketName contains "Akarus" use only the special button; the coin button
 		// and cost label are left for the others.

@@ -151,8 +151,6 @@ internal sealed class PlayerUpgradeData : MonoBehaviour
             GetComponent<PlayerCarData>().CarName + "LastUpgradedLevelNum", 0);
         LevelNumber = PlayerPrefs.GetInt(
            GetComponent<PlayerCarData>().CarName + "LevelNum", 0);
-        // The upgrade methods save under CurrentPlayerCar.CarName, so these keys only line up when
-        // that name equals this PlayerCarData name.
         ProgressBarValue = PlayerPrefs.GetFloat(
             GetComponent<PlayerCarData>().CarName + "ProgressBarValue", 0f);
     }
@@ -167,14 +165,14 @@ internal sealed class PlayerUpgradeData : MonoBehaviour
         {
             //Increase nitro speed
 
-            PlayerCarMan.CurrentPlayerCar.NitroSpeed += NitroUpgrade.UpgradeValues[NitroUpgrade.UpgradeLevel];
+            GetComponent<PlayerCarData>().NitroSpeed += NitroUpgrade.UpgradeValues[NitroUpgrade.UpgradeLevel];
             NitroUpgrade.UpgradeLevel++;
             // Both the new level and the resulting speed are saved under the car's name.
             PlayerPrefs.SetInt(
-                PlayerCarMan.CurrentPlayerCar.CarName + "NitroUpgradeLevel", NitroUpgrade.UpgradeLevel);
+                GetComponent<PlayerCarData>().CarName + "NitroUpgradeLevel", NitroUpgrade.UpgradeLevel);
             PlayerPrefs.SetFloat(
-                PlayerCarMan.CurrentPlayerCar.CarName + "NitroSpeed",
-                PlayerCarMan.CurrentPlayerCar.NitroSpeed);
+                GetComponent<PlayerCarData>().CarName + "NitroSpeed",
+                GetComponent<PlayerCarData>().NitroSpeed);
         }
     }
 
@@ -184,13 +182,13 @@ internal sealed class PlayerUpgradeData : MonoBehaviour
         // level.
         if (MaxSpeedUpgrade.UpgradeLevel < 5)
         {
-            PlayerCarMan.CurrentPlayerCar.MaxSpeed += MaxSpeedUpgrade.UpgradeValues[MaxSpeedUpgrade.UpgradeLevel];
+            GetComponent<PlayerCarData>().MaxSpeed += MaxSpeedUpgrade.UpgradeValues[MaxSpeedUpgrade.UpgradeLevel];
             MaxSpeedUpgrade.UpgradeLevel++;
             PlayerPrefs.SetInt(
-                PlayerCarMan.CurrentPlayerCar.CarName + "MaxSpeedUpgradeLevel", MaxSpeedUpgrade.UpgradeLevel);
+                GetComponent<PlayerCarData>().CarName + "MaxSpeedUpgradeLevel", MaxSpeedUpgrade.UpgradeLevel);
             PlayerPrefs.SetFloat(
-                PlayerCarMan.CurrentPlayerCar.CarName + "MaxSpeed",
-                PlayerCarMan.CurrentPlayerCar.MaxSpeed);
+                GetComponent<PlayerCarData>().CarName + "MaxSpeed",
+                GetComponent<PlayerCarData>().MaxSpeed);
         }
     }
 
@@ -199,13 +197,13 @@ internal sealed class PlayerUpgradeData : MonoBehaviour
         // Same cap of 5, which also keeps the index inside UpgradeValues.
         if (HandlingUpgrade.UpgradeLevel < 5)
         {
-            PlayerCarMan.CurrentPlayerCar.Handling += HandlingUpgrade.UpgradeValues[handlingUpgrade.UpgradeLevel];
+            GetComponent<PlayerCarData>().Handling += HandlingUpgrade.UpgradeValues[handlingUpgrade.UpgradeLevel];
             HandlingUpgrade.UpgradeLevel++;
             PlayerPrefs.SetInt(
-                PlayerCarMan.CurrentPlayerCar.CarName + "HandlingUpgradeLevel", HandlingUpgrade.UpgradeLevel);
+                GetComponent<PlayerCarData>().CarName + "HandlingUpgradeLevel", HandlingUpgrade.UpgradeLevel);
             PlayerPrefs.SetFloat(
-                PlayerCarMan.CurrentPlayerCar.CarName + "Handling",
-                PlayerCarMan.CurrentPlayerCar.Handling);
+                GetComponent<PlayerCarData>().CarName + "Handling",
+                GetComponent<PlayerCarData>().Handling);
         }
     }
 

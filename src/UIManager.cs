@@ -454,6 +454,8 @@ public class UIManager : MonoBehaviour
 
             case GameStateManager.GameStates.Market:
                 OpenMarket();
+                PlayerUpgradeControls.Instance.SetCosts();
+                PlayerUpgradeControls.Instance.SetUpgradeProperties();
                 break;
 
             case GameStateManager.GameStates.OptionsMenu:

@@ -194,11 +194,15 @@ public class FlowTests : GameTest
     [Fact]
     public void GameOverButtonsLeadToTheMenuAndTheMarket()
     {
+        PlayerPrefs.SetInt("Metrobus1HandlingUpgradeLevel", 5);
         Drive();
         ObstacleAhead(RoadBlock);
         Do("wait 1", "click ButtonOpenGameOverMenu", "click ButtonModifiyInGame", "wait 0.1");
         Assert.Equal(0, Application.loadedLevel);
         Assert.Equal(UIManager.Menus.MarketMenu, Menu);
+        Assert.Equal("Metrobus", Label("CarNameLabel"));
+        Assert.Equal(1f, Active("HandlingSlider").GetComponent<UISlider>().value);
+        Assert.Null(Active("ButtonUpgradeHandling"));
 
         Do("click ButtonMarketPlay", "wait 4.6");
         ObstacleAhead(RoadBlock);

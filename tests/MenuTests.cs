@@ -99,6 +99,7 @@ public class MenuTests : GameTest
         Assert.Equal("0", Label("LevelNumLabel"));
         Assert.Equal(100f / 160f, Active("MenuMaxSpeedSlider").GetComponent<UISlider>().value, 3);
         Assert.Equal("0", Label("NitroCostLabel"));
+        Assert.Null(Active("CostLabel"));
 
         Do("click ButtonNextCar", "wait 0.6");
         Assert.Equal("Metrobus2", PlayerCarSelection.Instance.OnFocusCar.CarName);
@@ -107,7 +108,9 @@ public class MenuTests : GameTest
 
         Do("click ButtonNextCar", "wait 0.6");
         Assert.Null(Active("ButtonPurchaseCar"));
+        Assert.Null(Active("CostLabel"));
         Assert.NotNull(Active("ButtonPurchaseAkarus"));
+        Assert.Equal("Akarus", Label("CarNameLabel"));
 
         Do("click ButtonMarketBack");
         Assert.Equal(UIManager.Menus.MainMenu, Menu);
@@ -141,6 +144,13 @@ public class MenuTests : GameTest
         Assert.Equal("100", Label("TotalCoinLabel"));
         Assert.Equal(2, GameStateManager.selectedMetrobusNum);
         Assert.Contains("analytics: P, Limousine Metrobus, 500, 100", Log.ToString());
+
+        Do("click ButtonUpgradeNitro", "click ButtonUpgradeNitro");
+        Assert.Equal("Limousine Metrobus", Label("CarNameLabel"));
+        Assert.Equal(0.4f, Active("NitroSlider").GetComponent<UISlider>().value, 3);
+        Assert.Equal(2, PlayerPrefs.GetInt("Metrobus2NitroUpgradeLevel"));
+        Assert.Equal(55f, PlayerPrefs.GetFloat("Metrobus2NitroSpeed"));
+        Assert.Equal(0, PlayerPrefs.GetInt("Metrobus1NitroUpgradeLevel"));
     }
 
     [Fact]
@@ -181,7 +191,7 @@ public class MenuTests : GameTest
         int distance = PlayerPrefs.GetInt("BestDistance");
         Do("click ButtonShowLeaderboard", "click ShowLeaderboard");
         Assert.Contains("Play Games leaderboard YOUR_LEADERBOARD_ID: " + distance, Log.ToString());
-        Assert.Contains("Game Center leaderboard ADD LEADERBOARD ID HERE: no scores", Log.ToString());
+        Assert.Contains("Game Center leaderboard YOUR_LEADERBOARD_ID: " + distance, Log.ToString());
     }
 
     [Fact]
@@ -208,6 +218,7 @@ public class MenuTests : GameTest
         Assert.True(IABilling.IsAkarusPurchased);
         Assert.Equal(PlayerCarData.States.Selected, PlayerCarSelection.Instance.OnFocusCar.CurrentState);
         Assert.Equal("Metrobus3", PlayerPrefs.GetString("SelectedCar"));
+        Assert.Null(Active("ButtonPurchaseAkarus"));
     }
 
     [Fact]
