@@ -588,13 +588,17 @@ internal static class Scenes
         obstacleGen.ObstructionSystemScript = obstruction;
         obstacleGen.ObstaclePoolList = new List<GameObject>();
         obstacleGen.ObstaclePoolWithoutBridge = new List<GameObject>();
+        // Three of each obstacle, enough for the most a road ahead holds.
         foreach (bool withoutBridge in new[] { false, true })
         {
             foreach (ObstacleProperties.ObstacleTypes type in System.Enum.GetValues(typeof(ObstacleProperties.ObstacleTypes)))
             {
                 if (withoutBridge && type == ObstacleProperties.ObstacleTypes.Bridge) continue;
-                GameObject obstacle = Obstacle(type, withoutBridge, pcm, obstacleGen, pickups, obstacleControls, sounds);
-                (withoutBridge ? obstacleGen.ObstaclePoolWithoutBridge : obstacleGen.ObstaclePoolList).Add(obstacle);
+                for (int copy = 0; copy < 3; copy++)
+                {
+                    GameObject obstacle = Obstacle(type, withoutBridge, pcm, obstacleGen, pickups, obstacleControls, sounds);
+                    (withoutBridge ? obstacleGen.ObstaclePoolWithoutBridge : obstacleGen.ObstaclePoolList).Add(obstacle);
+                }
             }
         }
 

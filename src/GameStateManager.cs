@@ -152,6 +152,7 @@ sealed class GameStateManager : MonoBehaviour
     private void Start()
     {
         InitializeScene();
+        GameplayStartTime = (int) Time.realtimeSinceStartup;
 
         if (IsFirstPlay)
         {
@@ -159,7 +160,6 @@ sealed class GameStateManager : MonoBehaviour
             if (CurrentScene == SceneStates.Game)
             {
                 StartCoroutine(OpenTutorial());
-                GameplayStartTime = (int) Time.realtimeSinceStartup;
             }
         }
         else
@@ -194,8 +194,9 @@ sealed class GameStateManager : MonoBehaviour
 
     internal void SetGameStateTo(GameStates state)
     {
-        // A repeated state is ignored, so each handler runs once per change.
-        if (CurrentGameState == state)
+        // A repeated state is ignored, so each handler runs once per change. A pause is refused
+        // while the tutorial shows.
+        if (CurrentGameState == state || (state == GameStates.Pause && IsTutorialActive))
             return;
         // The state is assigned before the handler runs. A handler that calls SetGameStateTo again
         // therefore moves on to the new state, as RepairCar does with StartGame and UpgradeMenu
@@ -266,7 +267,8 @@ sealed class GameStateManager : MonoBehaviour
     {
         UiManagerScript.OpenInGameHub();
         // The random repeat interval is picked once per call and kept for every later repeat. The
-        // first ambiance sound plays after 15 s.
+        // first ambiance sound plays after 15 s; a repeat left from before a pause is dropped.
+        SoundControl.StopAmbianceSound();
         SoundControl.InvokeRepeating("PlayRandomAmbianceSound", 15f, Random.Range(25f, 30f));
     }
 
@@ -277,9 +279,6 @@ sealed class GameStateManager : MonoBehaviour
 
     internal void PauseGame()
     {
-        // By the time this returns, CurrentGameState already reads Pause.
-        if (IsTutorialActive)
-            return;
         UiManagerScript.OpenPauseMenu();
     }
 

@@ -279,6 +279,7 @@ public class InputControls : MonoBehaviour
                 break;
 
             case UIManager.Menus.RepairCarMenu:
+            case UIManager.Menus.RepairNotEnoughCoin:
                 if (PlayerUpgradeControls.Instance.IsUpgrade)
                 {
                     GameStateManScript.SetGameStateTo(GameStateManager.GameStates.Upgrade);
@@ -301,10 +302,6 @@ public class InputControls : MonoBehaviour
             case UIManager.Menus.InGame:
                 Time.timeScale = 0f;
                 GameStateManScript.SetGameStateTo(GameStateManager.GameStates.Pause);
-                break;
-
-            case UIManager.Menus.RepairNotEnoughCoin:
-                UiManagerScript.OpenGameOverMenu();
                 break;
 
             case UIManager.Menus.UpgradedMenu:

@@ -275,9 +275,10 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
                                         }
                                         // After a level-up the saved progress and run score are
                                         // cleared, so the next level starts from zero against the
-                                        // new target.
+                                        // new target; the cleared progress is saved with the level.
                                         ProgressBar.value = 0;
                                         ProgressBarValue = 0;
+                                        PlayerPrefs.SetFloat(PlayerCarMan.CurrentPlayerCar.CarName + "ProgressBarValue", 0);
                                         SetTargetLevelScore();
                                         ScoreSys.PlayedTotalScore = 0;
                                         ScoreSys.UpgradedLastDistance = UiMan.CurrentDistance;

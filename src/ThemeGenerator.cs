@@ -125,6 +125,9 @@ internal sealed class ThemeGenerator : MonoBehaviour
         // the serialized starting number.
         CurrentPart.RoadNumber = GeneratedRoadNumber;
         CurrentPart.Theme = CurrentTheme;
+        // A recycled part had its RoadBehaviour disabled; enabling it first lets OnEnable reset the
+        // grids as the part is activated, before it is filled below.
+        CurrentPart.enabled = true;
         partToActivate.SetActive(true);
         // Position and truncated length of this part are kept so ActivateNextPart can place the
         // next one directly after it.
@@ -157,13 +160,14 @@ internal sealed class ThemeGenerator : MonoBehaviour
                     {
                         // The counter was already raised for this part, so the target is the next
                         // road. If the counter is 7 now, the target is 8, and the pickup appears
-                        // when the next part brings the counter to 8.
+                        // when the next part brings the counter to 8, or on the first road after it
+                        // that reaches this branch (a bridge theme's last part skips it).
                         SelectedPassengerSaverRoad = GeneratedRoadNumber + 1;
                         PassengerSaverGen.IsRoadSelected = true;
                     }
                     // While a pickup is pending, GenerateObstructions is not called from this
                     // branch. The pickup road also has obstacles turned off.
-                    if (GeneratedRoadNumber == SelectedPassengerSaverRoad)
+                    if (GeneratedRoadNumber >= SelectedPassengerSaverRoad)
                     {
                         PassengerSaverGen.GeneratePassengerSaver();
                         ObstructionSystemScript.CanGenerateObstacle = false;

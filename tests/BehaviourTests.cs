@@ -20,7 +20,7 @@ public class BehaviourTests : GameTest
     public void EffectsPlayOnlyWhileOnAndAmbianceRepeatsWhilePlaying()
     {
         Drive();
-        Do("wait 14.5");
+        Do("click ButtonPause", "click ButtonResume", "click ButtonPause", "click ButtonResume", "wait 14.5");
         Assert.Equal(0, Heard("Ambiance"));
         Do("wait 1");
         Assert.Equal(1, Heard("Ambiance"));

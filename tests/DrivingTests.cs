@@ -172,6 +172,40 @@ public class DrivingTests : GameTest
     }
 
     [Fact]
+    public void AReusedRoadPartIsFilledFromEmptyCells()
+    {
+        Drive();
+        RoadBehaviour part = EngineHost.Scene().First(go => go.name == "CityRoad0").GetComponent<RoadBehaviour>();
+        for (int i = 0; i < 1000 && part.gameObject.activeSelf; i++) Program.Run(1);
+        Assert.False(part.enabled);
+        part.IsRowsFull = new[] { true, true, true, true };
+        part.IsLanesFull = new[] { true, true, true, true };
+        for (int i = 0; i < 1000 && !part.gameObject.activeSelf; i++) Program.Run(1);
+        Assert.Contains(false, part.IsRowsFull);
+    }
+
+    [Fact]
+    public void ASaverRoadThatFallsOnABridgeEndComesOnTheNextRoadAndObstructionsGoOn()
+    {
+        Drive(obstacles: true);
+        ThemeGenerator themes = ThemeGenerator.Instance;
+        PassengerSaverGenerator gen = PassengerSaverGenerator.Instance;
+        while (themes.CurrentTheme.ThemeName != "Bridge" || themes.currentPartNumber != 0) themes.ActivateNextPart();
+        // The bridge's middle part is the first road due a saver, so it picks the bridge's end.
+        gen.LastGeneratedRoadNumber = themes.GeneratedRoadNumber - gen.SelectedRoadNumber - 10;
+        themes.ActivateNextPart();
+        themes.ActivateNextPart();
+        Assert.Null(gen.SelectedPassengerSaver);
+        themes.ActivateNextPart();
+        Assert.Equal(themes.GeneratedRoadNumber, gen.LastGeneratedRoadNumber);
+        Assert.True(gen.SelectedPassengerSaver.activeSelf);
+
+        int placed = ObstructionSystem.Instance.GeneratedObstacleCount;
+        themes.ActivateNextPart();
+        Assert.True(ObstructionSystem.Instance.GeneratedObstacleCount > placed);
+    }
+
+    [Fact]
     public void ObstructionSlotsTurnIntoCoinsAndPickupsAtTheirThresholds()
     {
         Drive();

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 using static ObstacleProperties.ObstacleTypes;
@@ -51,7 +52,7 @@ public class FlowTests : GameTest
         Assert.True(GameStateManager.Instance.IsTutorialActive);
         Assert.Equal(0f, Time.timeScale);
         Assert.Equal("Keep your speed up: slow buses crash", Label("SpeedTutorialLabel"));
-        Do("wait 2.1", "press ButtonLeft");
+        Do("wait 2.1", "press ButtonLeft", "key escape", "click ButtonPause");
         Assert.Equal(GameStateManager.GameStates.Playing, State);
         Assert.False(ButtonEvents.leftpressed);
 
@@ -129,6 +130,8 @@ public class FlowTests : GameTest
         Assert.Equal(0, PlayerPrefs.GetInt("TotalCoin"));
         Do("key escape");
         Assert.Equal(UIManager.Menus.GameOverMenu, Menu);
+        Assert.Equal(GameStateManager.GameStates.GameOver, State);
+        Assert.Contains("analytics: G", Log.ToString());
     }
 
     [Fact]
@@ -189,6 +192,11 @@ public class FlowTests : GameTest
         Assert.Equal(5f, Bus.transform.position.z, 0);
         Do("wait 4.5");
         Assert.Equal(GameStateManager.GameStates.Playing, State);
+
+        ObstacleAhead(RoadBlock);
+        Do("wait 1", "click ButtonOpenGameOverMenu");
+        string sent = Log.ToString().Split('\n').Last(l => l.StartsWith("analytics: G"));
+        Assert.InRange(int.Parse(sent.Substring(sent.LastIndexOf(' ') + 1)), 5, 6);
     }
 
     [Fact]
@@ -226,10 +234,13 @@ public class FlowTests : GameTest
     [Fact]
     public void TheProgressBarLevelsUpAndGameOverShowsTheUpgrades()
     {
+        PlayerPrefs.SetFloat("Metrobus1ProgressBarValue", 0.5f);
         Drive();
         Bus.transform.position = new Vector3(0f, 0f, 950f);
         Do("wait 1.1");
         Assert.Equal("1", Label("LevelLabel"));
+        Assert.Equal(1, PlayerPrefs.GetInt("Metrobus1LevelNum"));
+        Assert.Equal(0f, PlayerPrefs.GetFloat("Metrobus1ProgressBarValue"));
         Assert.True(PlayerUpgradeControls.Instance.IsUpgrade);
         Assert.True(PlayerUpgradeControls.Instance.StarParticle.isPlaying);
 
