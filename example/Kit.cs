@@ -42,6 +42,14 @@ internal static class Kit
         return button;
     }
 
+    /// <summary>A press-only button: NGUI sends OnPress to its ButtonEvents; it has no click.</summary>
+    internal static UIButton PressButton(string name, Transform parent)
+    {
+        UIButton button = Add<UIButton>(name, parent);
+        button.gameObject.AddComponent<ButtonEvents>();
+        return button;
+    }
+
     /// <summary>A button that calls the named method on another script.</summary>
     internal static UIButton Button(string name, Transform parent, MonoBehaviour target, string method)
     {

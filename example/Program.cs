@@ -50,7 +50,10 @@ public static class Program
     /// <summary>The program plays in real time, as a device would; the tests step as fast as they can.</summary>
     private static bool realTime;
 
-    /// <summary>Runs the given number of frames, stopping if the game quits.</summary>
+    /// <summary>
+    /// Runs the given number of frames, stopping if the game quits. A scene loaded by the last
+    /// frame gets its first frame too, so what is shown next is that scene as a player sees it.
+    /// </summary>
     public static void Run(int frames)
     {
         Stopwatch clock = Stopwatch.StartNew();
@@ -59,6 +62,7 @@ public static class Program
             EngineHost.Step();
             TimeSpan left = TimeSpan.FromSeconds((i + 1) * EngineHost.FrameTime) - clock.Elapsed;
             if (realTime && left > TimeSpan.Zero) Thread.Sleep(left);
+            if (i == frames - 1 && EngineHost.SceneLoaded) frames++;
         }
     }
 
@@ -167,12 +171,14 @@ public static class Program
         string scene = Application.loadedLevel == 0 ? Scenes.Menu : Scenes.Game;
         UIManager ui = UnityEngine.Object.FindObjectOfType(typeof(UIManager)) as UIManager;
         text.AppendFormat("[{0}] state: {1}, menu: {2}, time: {3:F2}s", scene, GameStateManager.CurrentGameState, ui != null ? ui.CurrentMenu.ToString() : "-", Time.time);
+        SoundControls sounds = UnityEngine.Object.FindObjectOfType(typeof(SoundControls)) as SoundControls;
+        if (sounds != null && sounds.Music.isPlaying) text.AppendFormat("\n  music playing at volume {0:F2}", sounds.Music.volume);
         PlayerCarManager cars = UnityEngine.Object.FindObjectOfType(typeof(PlayerCarManager)) as PlayerCarManager;
         if (Application.loadedLevel == 1 && cars != null && cars.CurrentPlayerCar != null)
         {
             Vector3 bus = cars.CurrentPlayerCar.transform.position;
             text.AppendFormat("\n  bus {0} at x {1:F1}, z {2:F1}", cars.CurrentPlayerCar.MarketName, bus.x, bus.z);
-            string[] road = EngineHost.Scene().Where(g => g.activeInHierarchy && g.transform.parent == null)
+            string[] road = EngineHost.Scene().Where(g => g.activeInHierarchy)
                 .Select(g => (thing: Thing(g), x: g.transform.position.x, dz: g.transform.position.z - bus.z))
                 .Where(t => t.thing != null && t.dz > -5f && t.dz < 100f).OrderBy(t => t.dz)
                 .Select(t => string.Format("{0} at x {1:F1}, {2:F0} m", t.thing, t.x, t.dz)).ToArray();

@@ -44,6 +44,7 @@ internal static class Scenes
         Transform t = s.transform;
         s.GameStateMan = gsm;
         s.Music = Source("Music", t);
+        s.Music.playOnAwake = true;
         s.CarChangeSound = Sound("CarChange", t);
         s.NotEnoughCoinSound = Sound("NotEnoughCoin", t);
         s.ObstacleSlowdownSound = Sound("ObstacleSlowdown", t);
@@ -375,8 +376,8 @@ internal static class Scenes
         nitro.gameObject.AddComponent<UISprite>();
         Button("ButtonPause", hub.transform);
         GameObject arrows = Obj("Arrows", hub.transform);
-        UIButton left = Button("ButtonLeft", arrows.transform);
-        UIButton right = Button("ButtonRight", arrows.transform);
+        UIButton left = PressButton("ButtonLeft", arrows.transform);
+        UIButton right = PressButton("ButtonRight", arrows.transform);
         Add<UISprite>("ArrowLeft", left.transform);
         Add<UISprite>("ArrowRight", right.transform);
         TweenScale leftTween = left.transform.GetChild(0).gameObject.AddComponent<TweenScale>();
@@ -588,12 +589,13 @@ internal static class Scenes
         obstacleGen.ObstructionSystemScript = obstruction;
         obstacleGen.ObstaclePoolList = new List<GameObject>();
         obstacleGen.ObstaclePoolWithoutBridge = new List<GameObject>();
-        // Three of each obstacle, enough for the most a road ahead holds.
+        // Three of each obstacle, enough for the most a road ahead holds; the traffic office is
+        // part of a road, not pooled.
         foreach (bool withoutBridge in new[] { false, true })
         {
             foreach (ObstacleProperties.ObstacleTypes type in System.Enum.GetValues(typeof(ObstacleProperties.ObstacleTypes)))
             {
-                if (withoutBridge && type == ObstacleProperties.ObstacleTypes.Bridge) continue;
+                if (withoutBridge && type == ObstacleProperties.ObstacleTypes.Bridge || type == ObstacleProperties.ObstacleTypes.TrafficOffice) continue;
                 for (int copy = 0; copy < 3; copy++)
                 {
                     GameObject obstacle = Obstacle(type, withoutBridge, pcm, obstacleGen, pickups, obstacleControls, sounds);
@@ -662,6 +664,16 @@ internal static class Scenes
         themeGen.ThemeSystemScript = themes;
         foreach (ThemeSystem.Themes theme in themes.ThemeArray)
             foreach (GameObject part in theme.ThemeParts) part.GetComponent<RoadBehaviour>().ThemeGenScript = themeGen;
+
+        // A traffic office stands on the Forest's middle road part: part of the road, not pooled.
+        GameObject office = Obstacle(ObstacleProperties.ObstacleTypes.TrafficOffice, false, pcm, obstacleGen, pickups, obstacleControls, sounds);
+        office.transform.parent = themes.ThemeArray[2].ThemeParts[1].transform;
+        office.transform.localPosition = new Vector3(-4.5f, 0f, 20f);
+        office.SetActive(true);
+
+        // A skid mark left on the road, under a holder of detached trails; it goes after its persist time.
+        SkidTrail skid = Add<SkidTrail>("SkidTrail", Obj("SkidTrails", null, true, 1.5f, 30f).transform);
+        typeof(SkidTrail).GetField("m_PersistTime", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).SetValue(skid, 10f);
     }
 
     /// <summary>The drive, camera, shield, magnet colliders, wheels and lights of a game bus.</summary>
@@ -674,6 +686,8 @@ internal static class Scenes
         go.AddComponent<CarControl>();
         Animation anim = Anim(go, Clip("animRepairCar", 1f));
         Transform body = Obj("Body", go.transform).transform;
+        // CarUserControl leans the body toward Euler(0, ±10, 180), so it rests at Euler(0, 0, 180).
+        body.localRotation = Quaternion.Euler(0f, 0f, 180f);
         CarUserControl user = go.AddComponent<CarUserControl>();
         user.PlayerCarMan = pcm;
         user.inputControl = input;
@@ -705,7 +719,6 @@ internal static class Scenes
         spin.MiddleWheels = new[] { middleWheel.transform };
         spin.PlayerCarMan = pcm;
         Add<Suspension>("FrontSuspension", body).wheel = frontWheel;
-        Add<SkidTrail>("SkidTrail", frontWheel.transform);
         GameObject brakeLight = Obj("BrakeLight", body);
         brakeLight.AddComponent<Renderer>();
         brakeLight.AddComponent<BrakeLight>().car = drive;

@@ -34,7 +34,8 @@ public class BehaviourTests : GameTest
         Do("click ActivateNitro", "wait 20");
         PickupGenerator.Instance.Activate(PickupGenerator.Instance.PickupPoolList[0], Bus.transform.position + new Vector3(0f, 0f, 12f));
         Do("wait 1");
-        Assert.DoesNotContain("sound:", Log.ToString());
+        Assert.DoesNotContain("sound:", Log.ToString().Replace("sound: Music", ""));
+        Assert.True(SoundControls.Instance.Music.isPlaying);
         Assert.Equal(0.4f, SoundControls.Instance.Music.volume);
     }
 
@@ -61,7 +62,7 @@ public class BehaviourTests : GameTest
     }
 
     [Fact]
-    public void CoinsSpinTheSkyFollowsAndASkidTrailGoesWithItsCar()
+    public void CoinsSpinTheSkyFollowsAndASkidMarkGoesAfterItsPersistTime()
     {
         Drive();
         GameObject coin = EngineHost.Scene().First(go => go.name == "Coin0");
@@ -73,11 +74,10 @@ public class BehaviourTests : GameTest
         Transform sky = Find<CameraMovement>().transform;
         Assert.Equal(Find<UnityStandardAssets.Cameras.AutoCam>().transform.position.z + 300f, sky.position.z, 2);
 
-        GameObject skid = EngineHost.Scene().First(go => go.GetComponent<SkidTrail>() != null && go.activeInHierarchy);
-        Do("wait 0.5");
+        GameObject skid = EngineHost.Scene().First(go => go.GetComponent<SkidTrail>() != null);
+        Do("wait 4.5");
         Assert.True(skid != null);
-        skid.transform.parent.parent = null;
-        Do("wait 0.1");
+        Do("wait 0.5");
         Assert.True(skid == null);
     }
 }

@@ -79,9 +79,9 @@ public class DrivingTests : GameTest
     {
         Drive();
         Quaternion upright = Bus.GetComponent<CarUserControl>().initialRotation;
-        Do("press ButtonRight", "wait 0.5");
+        Do("click ButtonLeft", "press ButtonRight", "wait 0.5");
         Assert.InRange(Bus.transform.position.x, 1.5f, 2.5f);
-        Assert.True(Quaternion.Angle(upright, Bus.GetComponent<CarUserControl>().bodyT.localRotation) > 5f);
+        Assert.InRange(Quaternion.Angle(upright, Bus.GetComponent<CarUserControl>().bodyT.localRotation), 9f, 10.5f);
         Do("release ButtonRight", "wait 0.5");
         float x = Bus.transform.position.x;
         Do("wait 0.5");
@@ -306,7 +306,6 @@ public class DrivingTests : GameTest
     [InlineData("BrokenCar")]
     [InlineData("BusStation")]
     [InlineData("RoadBlock")]
-    [InlineData("TrafficOffice")]
     public void HardObstaclesCrashTheBusIntoTheRepairMenu(string type)
     {
         Drive();
@@ -317,6 +316,18 @@ public class DrivingTests : GameTest
         Assert.Equal(UIManager.Menus.RepairCarMenu, Menu);
         Assert.Equal(PlayerMovement.ActionStates.Crash, Bus.ThisPlayerMovement.ActionState);
         Assert.Equal(0f, Drive0.speed);
+        Assert.Contains("sound: ObstacleCrash", Log.ToString());
+    }
+
+    [Fact]
+    public void TheTrafficOfficeOnTheForestRoadCrashesTheBusWithItsSound()
+    {
+        Drive();
+        Do("press ButtonLeft", "wait 0.8", "release ButtonLeft");
+        for (int i = 0; i < 1000 && State == GameStateManager.GameStates.Playing; i++) Program.Run(1);
+        Assert.Equal(GameStateManager.GameStates.RepairCarMenu, State);
+        Assert.InRange(Bus.transform.position.z, 290f, 300f);
+        Assert.Contains("sound: TrafficOffice", Log.ToString());
         Assert.Contains("sound: ObstacleCrash", Log.ToString());
     }
 

@@ -89,9 +89,10 @@ public class FlowTests : GameTest
         Do("key escape");
         Assert.Equal(GameStateManager.GameStates.Playing, State);
 
-        Do("click ButtonPause", "click ButtonPauseMainMenu", "wait 0.1");
+        Do("click ButtonPause", "click ButtonPauseMainMenu");
         Assert.Equal(0, Application.loadedLevel);
         Assert.Equal(UIManager.Menus.MainMenu, Menu);
+        Assert.Null(Active("IconMetrobus2"));
     }
 
     [Fact]

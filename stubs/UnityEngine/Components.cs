@@ -80,6 +80,8 @@ namespace UnityEngine
         public AudioClip clip;
         public float volume = 1f;
         public float pitch = 1f;
+        /// <summary>Plays when its scene has loaded, as a scene's music source does.</summary>
+        public bool playOnAwake;
         public bool isPlaying { get; private set; }
 
         public void Play()

@@ -30,6 +30,8 @@ namespace UnityEngine
         /// <summary>Where Debug.Log, sounds and the services' stand-ins print.</summary>
         public static TextWriter Output { get; set; } = Console.Out;
         public static bool QuitRequested { get; internal set; }
+        /// <summary>The last frame ended by loading a scene, whose Start has not run yet.</summary>
+        public static bool SceneLoaded { get; private set; }
         internal static int FrameCount { get; private set; }
 
         private sealed class Invocation
@@ -255,6 +257,7 @@ namespace UnityEngine
         public static void Step()
         {
             FrameCount++;
+            SceneLoaded = false;
             Time.BeginFrame(FrameTime);
             Action[] due = nextFrame.ToArray();
             nextFrame.Clear();
@@ -340,6 +343,9 @@ namespace UnityEngine
                 foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>().ToArray())
                     if (!b.awoken && go.activeInHierarchy) Wake(b);
             }
+            foreach (AudioSource source in Objects.Skip(firstNew).Where(go => go.activeInHierarchy).SelectMany(go => go.components.OfType<AudioSource>()))
+                if (source.playOnAwake && source.enabled) source.Play();
+            SceneLoaded = true;
         }
 
         /// <summary>
