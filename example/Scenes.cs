@@ -767,7 +767,7 @@ internal static class Scenes
         GameObject go = Obj(name + (withoutBridge ? "B" : ""), null, false);
         float length = type == ObstacleProperties.ObstacleTypes.BusStation ? 8f : type == ObstacleProperties.ObstacleTypes.Bridge ? 6f : 4f;
         float width = type == ObstacleProperties.ObstacleTypes.Bridge ? 4f : 2.5f;
-        Box(go, width, length, true, type == ObstacleProperties.ObstacleTypes.TrafficOffice ? "TrafficOffice" : "Obstacle");
+        Box(go, width, length, true, type == ObstacleProperties.ObstacleTypes.TrafficOffice ? "ObstacleTrafficOffice" : "Obstacle");
         if (type == ObstacleProperties.ObstacleTypes.Traffic)
         {
             go.AddComponent<Rigidbody>();

@@ -380,7 +380,6 @@ sealed class RoadBehaviour : MonoBehaviour {
                 else
                     ObstructionSystemScript.CanGenerateObstacle = false;
                 break;
-            // If the row is full, CanGenerateObstacle is left unchanged rather than cleared.
             case ObstacleProperties.ObstacleTypes.SlowingDown:
                 SelectedRow = SelectRow();
                 if (!IsRowsFull[SelectedRow]) {
@@ -409,6 +408,8 @@ sealed class RoadBehaviour : MonoBehaviour {
                     else
                         ObstructionSystemScript.CanGenerateObstacle = false;
                 }
+                else
+                    ObstructionSystemScript.CanGenerateObstacle = false;
                 break;
             case ObstacleProperties.ObstacleTypes.RoadBlock:
                 if (PassengerSaverControl.IsPassengerSaverActive) {

@@ -169,6 +169,16 @@ public class DrivingTests : GameTest
         first.transform.position = new Vector3(first.transform.position.x, 0f, Camera.main.transform.position.z - 20f);
         Program.Run(1);
         Assert.False(first.activeSelf);
+
+        // A slowing-down drawn for a full row is not placed on the cell the last placement left.
+        ClearObstructions();
+        GameObject bump = EngineHost.Scene().First(go => go.GetComponent<ObstacleProperties>() is ObstacleProperties p
+                                                         && p.ObstacleType == SlowingDown && !p.IsWithoutBridgeList);
+        ObstacleGenerator.Instance.ObstaclePoolList.Add(bump);
+        ThemeGenerator.Instance.CurrentPart.IsRowsFull = new[] { true, true, true, true };
+        ObstructionSystem.Instance.CanGenerateObstacle = true;
+        ObstacleGenerator.Instance.Generate(Vector3.zero);
+        Assert.False(bump.activeSelf);
     }
 
     [Fact]
@@ -369,14 +379,15 @@ public class DrivingTests : GameTest
     public void TrafficDrivesOnAndStopsBehindAnObstacle()
     {
         Drive();
-        GameObject car = ObstacleAhead(Traffic, 30f);
-        car.transform.position = new Vector3(4.5f, 0f, car.transform.position.z);
+        // A car in the lane of the traffic office on the Forest road, 12 m behind it, once in view.
+        GameObject office = EngineHost.Scene().First(go => go.GetComponent<ObstacleProperties>()?.ObstacleType == TrafficOffice);
+        for (int i = 0; i < 1000 && (!office.activeInHierarchy || Camera.main.transform.position.z + 40f < office.transform.position.z); i++) Program.Run(1);
+        GameObject car = ObstacleAhead(Traffic);
+        car.transform.position = office.transform.position - new Vector3(0f, 0f, 12f);
         float z = car.transform.position.z;
         Do("wait 0.5");
         Assert.True(car.transform.position.z > z + 3f);
 
-        GameObject block = ObstacleAhead(RoadBlock, 60f);
-        block.transform.position = new Vector3(4.5f, 0f, car.transform.position.z + 5f);
         Do("wait 1");
         Assert.True(car.GetComponent<TrafficBehaviour>().IsTriggered);
         float stopped = car.transform.position.z;
