@@ -10,7 +10,7 @@ using UnityEngine;
 /// The start: does the engine's part only. It builds scnMenu and scnGame from the game's classes,
 /// steps frames at 50 a second, turns typed commands into input, and prints the screen.
 /// Commands, one a line: wait S | click NAME [VALUE] | press NAME | release NAME |
-/// swipe up|down|left|right | tilt X | key escape | screen
+/// swipe up|down|left|right | touch S | tilt X | key escape | screen
 /// </summary>
 public static class Program
 {
@@ -88,6 +88,13 @@ public static class Program
                 return null;
             case "swipe":
                 return Swipe(arg);
+            case "touch":
+                Input.mousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+                Input.SetMouseButton(true);
+                Run((int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) / EngineHost.FrameTime));
+                Input.SetMouseButton(false);
+                Run(1);
+                return null;
             case "tilt":
                 Input.acceleration = new Vector3(float.Parse(arg, CultureInfo.InvariantCulture), 0f, 0f);
                 Run(1);

@@ -453,6 +453,9 @@ internal static class Scenes
         Managers(c, hub.transform, gameOver.transform);
         SoundControls sounds = c.Sounds;
         InputControls input = c.Input;
+        // The whole screen takes the taps that save passengers.
+        input.InputWidthMax = 1f;
+        input.InputHeightMax = 1f;
         CoinSystem coins = c.Coins;
         ScoreSystem score = c.Score;
         PlayerCarManager pcm = c.Cars;
@@ -707,10 +710,10 @@ internal static class Scenes
 
         car.ShieldGo = Obj("Shield", go.transform, false);
         GameObject magnet = Obj("MagnetCollider", go.transform);
-        car.MagnetActiveCollider = Box(magnet, 3f, 10f, true, "PlayerMagnet", 3f);
+        car.MagnetDeactiveCollider = Box(magnet, 3f, 10f, true, "PlayerMagnet", 3f);
         GameObject field = Obj("MagnetField", go.transform);
-        car.MagnetDeactiveCollider = Box(field, 14f, 30f, true, "PlayerMagnet", 3f);
-        car.MagnetDeactiveCollider.enabled = false;
+        car.MagnetActiveCollider = Box(field, 14f, 30f, true, "PlayerMagnet", 3f);
+        car.MagnetActiveCollider.enabled = false;
 
         GameObject frontWheel = Obj("FrontWheel", go.transform, true, 0f, 4f);
         GameObject middleWheel = Obj("MiddleWheel", go.transform, true, 0f, 0f);

@@ -201,7 +201,7 @@ internal sealed class ButtonEvents : MonoBehaviour
         uiMan.OpenInGameLoading();
         Application.LoadLevel("scnMenu");
         gameStateMan.SetGameStateTo(GameStateManager.GameStates.MainMenu);
-        gameStateMan.CurrentScene = (GameStateManager.SceneStates)Application.loadedLevel;
+        gameStateMan.CurrentScene = GameStateManager.SceneStates.MainMenu;
     }
 
     public void ButtonGameOverMainMenu()
@@ -209,7 +209,7 @@ internal sealed class ButtonEvents : MonoBehaviour
         uiMan.OpenInGameLoading();
         Application.LoadLevel("scnMenu");
         gameStateMan.SetGameStateTo(GameStateManager.GameStates.MainMenu);
-        gameStateMan.CurrentScene = (GameStateManager.SceneStates)Application.loadedLevel;
+        gameStateMan.CurrentScene = GameStateManager.SceneStates.MainMenu;
     }    
     public void ButtonRepairCar()
     {
@@ -267,7 +267,7 @@ internal sealed class ButtonEvents : MonoBehaviour
         Application.LoadLevel("scnMenu");
         // Loads the menu scene but sets the Market state, so the menu opens on the market.
         gameStateMan.SetGameStateTo(GameStateManager.GameStates.Market);
-        gameStateMan.CurrentScene = (GameStateManager.SceneStates)Application.loadedLevel;
+        gameStateMan.CurrentScene = GameStateManager.SceneStates.MainMenu;
     }
     
     public void ButtonUpgradeBack()

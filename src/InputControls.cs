@@ -216,8 +216,8 @@ public class InputControls : MonoBehaviour
     }
 
     /// <summary>
-    /// While the saver is active and the car is in the yellow area, at most one passenger is saved
-    /// per TapInterval. The saver turns off once the count reaches MaxSavingPassenger.
+    /// While the saver is active and the car is in the yellow area, a tap saves at most one
+    /// passenger per TapInterval. The saver turns off once the count reaches MaxSavingPassenger.
     /// </summary>
     private void UpdatePassengerSaverInput()
     {
@@ -238,7 +238,7 @@ public class InputControls : MonoBehaviour
         // Strict comparison. With the last save at 10.0 s and an interval of 0.25, the next save
         // can happen only after 10.25 s. Since the start value is 0, the first save needs
         // Time.time above TapInterval.
-        return LastPassengerSavedTime + PassengerSaverControl.TapInterval < Time.time;
+        return IsAnyGameInput() && LastPassengerSavedTime + PassengerSaverControl.TapInterval < Time.time;
     }
 
     /// <summary>
@@ -291,12 +291,12 @@ public class InputControls : MonoBehaviour
                 break;
 
             case UIManager.Menus.GameOverMenu:
-                // Application.LoadLevel takes effect at the end of the frame, so loadedLevel on
-                // the next lines still reports the scene being left.
+                // Application.LoadLevel takes effect at the end of the frame, so loadedLevel would
+                // still report the scene being left; the menu scene is named instead.
                 UiManagerScript.OpenInGameLoading();
                 Application.LoadLevel("scnMenu");
                 GameStateManScript.SetGameStateTo(GameStateManager.GameStates.MainMenu);
-                GameStateManScript.CurrentScene = (GameStateManager.SceneStates)Application.loadedLevel;
+                GameStateManScript.CurrentScene = GameStateManager.SceneStates.MainMenu;
                 break;
 
             case UIManager.Menus.InGame:

@@ -153,7 +153,8 @@ internal sealed class ObstacleGenerator : MonoBehaviour
 
 	/// <summary>
 	/// Any theme whose name contains "Bridge" draws only from the pool without bridges. A bridge
-	/// drawn while bridges are not allowed is replaced by a single redraw.
+	/// drawn while bridges are not allowed is replaced by a single redraw from the pool without
+	/// bridges; any other draw is kept.
 	/// </summary>
 	private void SelectRandomObstacle()
 	{
@@ -180,7 +181,7 @@ internal sealed class ObstacleGenerator : MonoBehaviour
 				}
 				else
 				{
-					SelectedObstacle = obstaclePoolList[Random.Range(0, obstaclePoolList.Count)];
+					SelectedObstacle = obstaclePoolWithoutBridge[Random.Range(0, obstaclePoolWithoutBridge.Count)];
 				}
 			}
 			else
@@ -194,17 +195,6 @@ internal sealed class ObstacleGenerator : MonoBehaviour
 
 				BridgeGeneratedRoadNum = themeGenScript.GeneratedRoadNumber;
 				CanBridgeGenerate = false;
-			}
-		}
-		else
-		{
-			if (themeGenScript.CurrentTheme.ThemeName.Contains("Bridge"))
-			{
-				SelectedObstacle = obstaclePoolWithoutBridge[Random.Range(0, obstaclePoolWithoutBridge.Count)];
-			}
-			else
-			{
-				SelectedObstacle = obstaclePoolList[Random.Range(0, obstaclePoolList.Count)];
 			}
 		}
 		

@@ -189,10 +189,10 @@ sealed internal class PickupControls : MonoBehaviour
     {
         DeactivateAllPickupProperties();
 
-        // While the magnet runs, MagnetDeactiveCollider is the enabled one. This overrides the
+        // While the magnet runs, MagnetActiveCollider is the enabled one. This overrides the
         // swap back that DeactivateAllPickupProperties just made.
-        PlayerCarMan.CurrentPlayerCar.MagnetActiveCollider.enabled = false;
-        PlayerCarMan.CurrentPlayerCar.MagnetDeactiveCollider.enabled = true;
+        PlayerCarMan.CurrentPlayerCar.MagnetActiveCollider.enabled = true;
+        PlayerCarMan.CurrentPlayerCar.MagnetDeactiveCollider.enabled = false;
         LastMagnetActiveTime = Time.time;
         IsMagnetActive = true;
         SoundControl.PlayMagnetPickup();
@@ -201,8 +201,8 @@ sealed internal class PickupControls : MonoBehaviour
     internal void DeactivateMagnet()
     {
         IsMagnetActive = false;
-        PlayerCarMan.CurrentPlayerCar.MagnetActiveCollider.enabled = true;
-        PlayerCarMan.CurrentPlayerCar.MagnetDeactiveCollider.enabled = false;
+        PlayerCarMan.CurrentPlayerCar.MagnetActiveCollider.enabled = false;
+        PlayerCarMan.CurrentPlayerCar.MagnetDeactiveCollider.enabled = true;
     }
 
     internal void DeactivateAllPickupProperties()

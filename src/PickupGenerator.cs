@@ -65,8 +65,9 @@ sealed internal class PickupGenerator : MonoBehaviour
 
     internal void Generate(Vector3 gridPos)
     {
-        // With an empty pool nothing is generated and no grid is selected.
-        if (PickupPoolList.Count.Equals(0)) return;
+        // With an empty pool, or none unlocked for this road, nothing is generated and no grid is
+        // selected.
+        if (!PickupPoolList.Exists(p => p.GetComponent<PickupProperties>().GenerateAfterRoadNumber <= ThemeGen.GeneratedRoadNumber)) return;
 
         SelectRandomPickup();
         ThemeGen.CurrentPart.SelectPickupGrid();
@@ -84,8 +85,8 @@ sealed internal class PickupGenerator : MonoBehaviour
     {
         SelectedPickup = PickupPoolList[Random.Range(0, PickupPoolList.Count)];
 
-        // Re-rolls until the pickup's unlock road has been reached. At least one pooled pickup
-        // must qualify, or this loop never ends.
+        // Re-rolls until the pickup's unlock road has been reached. Generate has checked that at
+        // least one pooled pickup qualifies, so this loop ends.
         while (SelectedPickup.GetComponent<PickupProperties>().GenerateAfterRoadNumber
             > ThemeGen.GeneratedRoadNumber)
         {

@@ -261,8 +261,8 @@ public class PlayerMovement : MonoBehaviour
         {
                 // With isRepeatInvoke false, asking for the current state does nothing. Start
                 // passes true so Default's setup runs even though ActionState already starts as
-                // Default.
-                if (!isRepeatInvoke && ActionState == state) return;
+                // Default. A stumble is ignored after a crash.
+                if ((!isRepeatInvoke && ActionState == state) || (state == ActionStates.Stumble && ActionState == ActionStates.Crash)) return;
 
                 ActionState = state;
 

@@ -304,8 +304,6 @@ sealed class RoadBehaviour : MonoBehaviour {
             case ObstacleProperties.ObstacleTypes.Bridge:
                 if(!PassengerSaverControl.IsPassengerSaverActive) {
                     SelectedRow = 3;
-                    // When row 3 is full, CanGenerateObstacle keeps its previous value, because
-                    // this branch never clears it.
                     if (!IsRowsFull[SelectedRow]) {
                         SelectedLane = 0;
 
@@ -322,6 +320,8 @@ sealed class RoadBehaviour : MonoBehaviour {
                         else
                             ObstructionSystemScript.CanGenerateObstacle = false;
                     }
+                    else
+                        ObstructionSystemScript.CanGenerateObstacle = false;
                 }
                 else
                     ObstructionSystemScript.CanGenerateObstacle = false;

@@ -156,8 +156,10 @@ internal sealed class Tutorial : MonoBehaviour
         }
         else if (this.tutStep == 2)
         {
-            // The last step clears the first-play and tutorial flags, restores normal time and
-            // deactivates this object. That stops Update, and the next enable starts over at step 0.
+            // The last step hides the nitro panel, clears the first-play and tutorial flags,
+            // restores normal time and deactivates this object. That stops Update, and the next
+            // enable starts over at step 0.
+            this.NitroTut.SetActive(false);
             GameStateMan.IsFirstPlay = false;
             GameStateMan.IsTutorialActive = false;
             Time.timeScale = 1.0f;

@@ -179,6 +179,31 @@ public class DrivingTests : GameTest
         ObstructionSystem.Instance.CanGenerateObstacle = true;
         ObstacleGenerator.Instance.Generate(Vector3.zero);
         Assert.False(bump.activeSelf);
+
+        // While bridges are held back on a road that allows them, no draw ends on a bridge.
+        ObstacleGenerator gen = ObstacleGenerator.Instance;
+        ThemeGenerator themes = ThemeGenerator.Instance;
+        while (themes.CurrentTheme.ThemeName.Contains("Bridge")) themes.ActivateNextPart();
+        foreach (GameObject o in EngineHost.Scene().Where(go => go.GetComponent<ObstacleProperties>() is ObstacleProperties p && !go.activeSelf && p.ObstacleType != TrafficOffice))
+            (o.GetComponent<ObstacleProperties>().IsWithoutBridgeList ? gen.ObstaclePoolWithoutBridge : gen.ObstaclePoolList).Add(o);
+        for (int i = 0; i < 20; i++)
+        {
+            themes.CurrentPart.IsRowsFull = new bool[4];
+            themes.CurrentPart.IsLanesFull = new bool[4];
+            gen.CanBridgeGenerate = false;
+            gen.BridgeGeneratedRoadNum = themes.GeneratedRoadNumber;
+            gen.Generate(Vector3.zero);
+            Assert.NotEqual(Bridge, gen.SelectedObstacle.GetComponent<ObstacleProperties>().ObstacleType);
+            gen.RecycleAllObstacles();
+        }
+
+        // A pool whose only pickup is locked for this road places nothing, and does not hang.
+        PickupGenerator pickups = PickupGenerator.Instance;
+        while (pickups.PickupPoolList.Count > 1) pickups.Activate(pickups.PickupPoolList[1], Vector3.zero);
+        GameObject locked = pickups.PickupPoolList[0];
+        locked.GetComponent<PickupProperties>().GenerateAfterRoadNumber = themes.GeneratedRoadNumber + 5;
+        Assert.True(System.Threading.Tasks.Task.Run(() => pickups.Generate(Vector3.zero)).Wait(5000));
+        Assert.False(locked.activeSelf);
     }
 
     [Fact]
@@ -283,13 +308,13 @@ public class DrivingTests : GameTest
 
         PickupAhead(PickupProperties.PickupTypes.Magnet);
         Do("wait 1");
-        Assert.True(Bus.MagnetDeactiveCollider.enabled);
+        Assert.True(Bus.MagnetActiveCollider.enabled);
         CoinsAhead(1, 4.5f, 20f);
         Do("wait 2");
         Assert.Equal(5, CoinSystem.Instance.CurrentCoinCount);
         Do("wait 6");
         Assert.False(PickupControls.Instance.IsMagnetActive);
-        Assert.False(Bus.MagnetDeactiveCollider.enabled);
+        Assert.False(Bus.MagnetActiveCollider.enabled);
     }
 
     [Fact]
@@ -422,11 +447,13 @@ public class DrivingTests : GameTest
         Assert.True(saver.activeSelf);
         Assert.Contains(saver.name == "Helicopter" ? "sound: HelicopterComing" : "sound: PickupComing", Log.ToString());
 
-        Do("wait 2");
+        Do("wait 1");
         Assert.True(PassengerSaverControls.Instance.InYellowArea);
+        Assert.Equal(0, PassengerSaverControls.Instance.TotalSavedPassengerCount + PassengerSaverControls.Instance.SavedPassengerCount);
+        Do("touch 1.5");
         Assert.True(PassengerSaverControls.Instance.TotalSavedPassengerCount + PassengerSaverControls.Instance.SavedPassengerCount >= 5);
         Assert.Contains("sound: PassengerThrow", Log.ToString());
-        Do("wait 2");
+        Do("wait 1.5");
         Assert.False(PassengerSaverControls.Instance.IsPassengerSaverActive);
         Assert.False(saver.activeSelf);
         Assert.Equal(GameStateManager.GameStates.Playing, State);
@@ -439,7 +466,7 @@ public class DrivingTests : GameTest
         PassengerSaverControls.Instance.MaxSavingPassenger = 100;
         for (int i = 0; i < 3000 && !PassengerSaverControls.Instance.IsPassengerSaverActive; i++) Program.Run(1);
         GameObject saver = PassengerSaverGenerator.Instance.SelectedPassengerSaver;
-        Do("wait 7");
+        Do("touch 7");
         Assert.True(PassengerSaverControls.Instance.IsPassengerSaverActive);
         Do("wait 1.2");
         Assert.False(PassengerSaverControls.Instance.IsPassengerSaverActive);

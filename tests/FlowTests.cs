@@ -269,5 +269,10 @@ public class FlowTests : GameTest
         Assert.NotNull(Active("MaxSpeedUpgradePanel"));
         Do("key escape");
         Assert.Equal(UIManager.Menus.GameOverMenu, Menu);
+        // Back on game over leaves for the menu scene, and the scene being left records that.
+        GameStateManager left = GameStateManager.Instance;
+        Do("key escape");
+        Assert.Equal(UIManager.Menus.MainMenu, Menu);
+        Assert.Equal(GameStateManager.SceneStates.MainMenu, left.CurrentScene);
     }
 }

@@ -145,9 +145,12 @@ namespace UnityStandardAssets.Vehicles.Car
 		internal void Stop()
 		{
 			// ResumeFromPause restores these two values. Stop runs again on every physics step
-			// while stopped.
-			camSpeed = autoCam.m_MoveSpeed;
-			lastVel = m_Car.speed;
+			// while stopped, so only the first call, made while acc still reads 1, saves them.
+			if (acc != 0)
+			{
+				camSpeed = autoCam.m_MoveSpeed;
+				lastVel = m_Car.speed;
+			}
 			acc = 0;
 			brake = 1;
 			m_Car.speed = 0;
