@@ -183,7 +183,7 @@ internal static class Scenes
 
         c.Coins.CurrentCoinLabels = new UILabel[0];
         c.Coins.InGameTotalCoinLabels = new UILabel[0];
-        c.Coins.MenuTotaCoinLabels = new UILabel[0];
+        c.Coins.MenuTotalCoinLabels = new UILabel[0];
         c.Coins.PlayerCarMan = c.Cars;
         c.Coins.SoundControl = c.Sounds;
 
@@ -311,7 +311,7 @@ internal static class Scenes
 
         c.Input.PlayerCarSelectScript = selection;
         c.Input.DoubleTapInterval = 0.3f;
-        c.Coins.MenuTotaCoinLabels = new[] { mainCoins, marketCoins };
+        c.Coins.MenuTotalCoinLabels = new[] { mainCoins, marketCoins };
         c.Score.HighscoreLabels = new[] { highscore };
 
         Add<IABilling>("IABilling");

@@ -66,7 +66,7 @@ internal sealed class CoinSystem : MonoBehaviour
 		get { return inGameTotalCoinLabels; }
 		set { inGameTotalCoinLabels = value; }
 	}
-	internal UILabel[] MenuTotaCoinLabels
+	internal UILabel[] MenuTotalCoinLabels
 	{
 		get { return menuTotalCoinLabels; }
 		set { menuTotalCoinLabels = value; }
@@ -122,7 +122,7 @@ internal sealed class CoinSystem : MonoBehaviour
 	}
 	internal void RefreshMenuTotalCoinLabels()
 	{
-		foreach(UILabel label in MenuTotaCoinLabels)
+		foreach(UILabel label in MenuTotalCoinLabels)
 		{
 			label.text = TotalCoinCount.ToString();
 		}
