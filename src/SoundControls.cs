@@ -364,7 +364,7 @@ sealed class SoundControls : MonoBehaviour {
     /// volume of exactly 0 silences effects without touching the sources.
     /// </summary>
     internal static bool IsSoundFxOn { get; set; }
-    internal static bool IsMucisOn { get; set; }
+    internal static bool IsMusicOn { get; set; }
     #endregion
 
     #region MonoBehaviour Methods
@@ -421,7 +421,7 @@ sealed class SoundControls : MonoBehaviour {
         // The slider is optional; a null MusicSlider just skips UI sync.
         if (MusicSlider != null) MusicSlider.value = value;
         // Music counts as on only for volumes strictly above zero.
-        IsMucisOn = value > 0f;
+        IsMusicOn = value > 0f;
     }
     /// <summary>
     /// NGUI's global soundVolume scales every UIPlaySound, so one value controls all UI-driven
