@@ -156,7 +156,7 @@ sealed class GameStateManager : MonoBehaviour
 
         if (IsFirstPlay)
         {
-            UiManagerScript.interstitialShowRange = 5;
+            UiManagerScript.InterstitialShowRange = 5;
             if (CurrentScene == SceneStates.Game)
             {
                 StartCoroutine(OpenTutorial());
@@ -164,7 +164,7 @@ sealed class GameStateManager : MonoBehaviour
         }
         else
         {
-            UiManagerScript.interstitialShowRange = 3;
+            UiManagerScript.InterstitialShowRange = 3;
         }
     }
     private IEnumerator OpenTutorial()

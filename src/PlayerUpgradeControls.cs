@@ -154,7 +154,7 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
         internal int LevelNumber { get; set; }
         internal float ProgressBarValue { get; set; }
         internal GameObject MetrobusIcon { get; set; }
-        internal int lastUpgradedLevelNum { get; set; }
+        internal int LastUpgradedLevelNum { get; set; }
         internal bool IsNitroUpgraded { get; set; }
         internal bool IsHandlingUpgraded { get; set; }
         internal bool IsMaxSpeedUpgraded { get; set; }
@@ -208,7 +208,7 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
                 LevelNumber = playerUpgradeData.LevelNumber;
                 ProgressBarValue = playerUpgradeData.ProgressBarValue;
                 MetrobusIcon = playerUpgradeData.MetrobusIcon;
-                lastUpgradedLevelNum = playerUpgradeData.LastUpgradedLevelNum;
+                LastUpgradedLevelNum = playerUpgradeData.LastUpgradedLevelNum;
 
                 ProgressBar.value = ProgressBarValue;
 
@@ -325,9 +325,9 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
         /// </summary>
         internal void UpgradeProperties()
         {
-                if (lastUpgradedLevelNum < LevelNumber)
+                if (LastUpgradedLevelNum < LevelNumber)
                 {
-                        for (int i = lastUpgradedLevelNum; i < LevelNumber; i++)
+                        for (int i = LastUpgradedLevelNum; i < LevelNumber; i++)
                         {
                                 switch (i)
                                 {
@@ -343,8 +343,8 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
                                                 // Sets the marker to the final level inside the
                                                 // loop, so a later call does nothing until the level
                                                 // rises again.
-                                                lastUpgradedLevelNum = LevelNumber;
-                                                PlayerPrefs.SetInt(PlayerCarMan.CurrentPlayerCar.CarName + "LastUpgradedLevelNum", lastUpgradedLevelNum);
+                                                LastUpgradedLevelNum = LevelNumber;
+                                                PlayerPrefs.SetInt(PlayerCarMan.CurrentPlayerCar.CarName + "LastUpgradedLevelNum", LastUpgradedLevelNum);
 
                                                 break;
                                         case 1:
@@ -356,8 +356,8 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
                                                 IsMaxSpeedUpgraded = true;
                                                 IsUpgrade = true;
 
-                                                lastUpgradedLevelNum = LevelNumber;
-                                                PlayerPrefs.SetInt(PlayerCarMan.CurrentPlayerCar.CarName + "LastUpgradedLevelNum", lastUpgradedLevelNum);
+                                                LastUpgradedLevelNum = LevelNumber;
+                                                PlayerPrefs.SetInt(PlayerCarMan.CurrentPlayerCar.CarName + "LastUpgradedLevelNum", LastUpgradedLevelNum);
 
                                                 break;
                                         case 2:
@@ -369,8 +369,8 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
                                                 IsNitroUpgraded = true;
                                                 IsUpgrade = true;
 
-                                                lastUpgradedLevelNum = LevelNumber;
-                                                PlayerPrefs.SetInt(PlayerCarMan.CurrentPlayerCar.CarName + "LastUpgradedLevelNum", lastUpgradedLevelNum);
+                                                LastUpgradedLevelNum = LevelNumber;
+                                                PlayerPrefs.SetInt(PlayerCarMan.CurrentPlayerCar.CarName + "LastUpgradedLevelNum", LastUpgradedLevelNum);
 
                                                 break;
                                 }

@@ -265,7 +265,7 @@ public class UIManager : MonoBehaviour
     /// Shows an interstitial every this-many played games. It must be positive, because
     /// OpenGameOverMenu takes the game count modulo this value.
     /// </summary>
-    internal int interstitialShowRange { get; set; }
+    internal int InterstitialShowRange { get; set; }
     #endregion
 
     #region Member Variables
@@ -734,7 +734,7 @@ public class UIManager : MonoBehaviour
         EnableNitroButton();
         // Skips the zero count. With a range of 3, an ad follows games 3, 6, 9 and so on, and only
         // if one has loaded.
-        if (GameStateManager.PlayedGameCount > 0 && GameStateManager.PlayedGameCount % interstitialShowRange == 0)
+        if (GameStateManager.PlayedGameCount > 0 && GameStateManager.PlayedGameCount % InterstitialShowRange == 0)
         {
             ShowInterstitial();
         }
