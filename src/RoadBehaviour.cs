@@ -511,11 +511,11 @@ sealed class RoadBehaviour : MonoBehaviour {
     /// obstacle's Length so the obstacle is centred on row 3.
     /// </summary>
     internal void SelectLastGrids() {
-        for (int col = 0; col < IsRowsFull.Length; col++) {
-            IsRowsFull[col] = true;
+        for (int row = 0; row < IsRowsFull.Length; row++) {
+            IsRowsFull[row] = true;
         }
-        for (int row = 0; row < IsLanesFull.Length; row++) {
-            IsLanesFull[row] = true;
+        for (int col = 0; col < IsLanesFull.Length; col++) {
+            IsLanesFull[col] = true;
         }
 
         SelectedLane = 0;
@@ -538,19 +538,16 @@ sealed class RoadBehaviour : MonoBehaviour {
     }
     private int SelectRow() {
         // RowCount is exclusive, so with 4 rows the result is 0-3.
-        int rand = Random.Range(0, RowCount);
-        return rand;
+        return Random.Range(0, RowCount);
     }
     /// <summary>
     /// maxLane is exclusive, following Random.Range for ints.
     /// </summary>
     private int SelectLane(int minLane, int maxLane) {
-        int rand = Random.Range(minLane, maxLane);
-        return rand;
+        return Random.Range(minLane, maxLane);
     }
     private int SelectLane() {
-        int rand = Random.Range(0, ColumnCount);
-        return rand;
+        return Random.Range(0, ColumnCount);
     }
     private void ResetGrids() {
         IsLanesFull = new bool[4];
