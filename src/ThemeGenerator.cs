@@ -131,7 +131,7 @@ internal sealed class ThemeGenerator : MonoBehaviour
         partToActivate.SetActive(true);
         // Position and truncated length of this part are kept so ActivateNextPart can place the
         // next one directly after it.
-        lastPartT = partToActivate.transform.position;
+        lastPartPosition = partToActivate.transform.position;
         lastPartLength = (int)CurrentPart.RoadScale.y;
         GeneratedRoadNumber++;
 
@@ -206,9 +206,9 @@ internal sealed class ThemeGenerator : MonoBehaviour
     {
         PreviousPart = partToActivate.GetComponent<RoadBehaviour>();
         this.PreviousPart.enabled = true;
-        ++(currentPartNumber);
-        Vector3 vector = new Vector3(lastPartT.x, lastPartT.y, lastPartLength + this.lastPartT.z);
-        return (ActivatePart(currentPartNumber, vector));
+        ++currentPartNumber;
+        Vector3 nextPartPosition = new Vector3(lastPartPosition.x, lastPartPosition.y, lastPartLength + this.lastPartPosition.z);
+        return (ActivatePart(currentPartNumber, nextPartPosition));
     }
 
     /// <summary>
@@ -331,7 +331,7 @@ internal sealed class ThemeGenerator : MonoBehaviour
         get;
         set;
     }
-    internal Vector3 lastPartT;
+    internal Vector3 lastPartPosition;
     internal int lastPartLength;
     internal int SelectedPassengerSaverRoad
     {
