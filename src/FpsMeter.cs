@@ -24,12 +24,12 @@ internal sealed class FpsMeter : MonoBehaviour
     {
         get
         {
-            if ((FpsMeter.instance != null))
+            if (FpsMeter.instance != null)
             {
                 return (FpsMeter.instance);
             }
-            FpsMeter.instance = ((UnityEngine.Object.FindObjectOfType(typeof(FpsMeter)) as FpsMeter));
-            if ((FpsMeter.instance != null))
+            FpsMeter.instance = UnityEngine.Object.FindObjectOfType(typeof(FpsMeter)) as FpsMeter;
+            if (FpsMeter.instance != null)
             {
                 return (FpsMeter.instance);
             }
@@ -79,7 +79,7 @@ internal sealed class FpsMeter : MonoBehaviour
         // frame. Frames at 0.02 s over a 0.5 s interval add 50 each, 25 times, giving 1250 / 25 =
         // 50 fps.
         this.accum += (Time.timeScale / Time.deltaTime);
-        ++(this.frames);
+        ++this.frames;
         if (IsUpdateTime())
         {
             CalculateFps();
@@ -93,7 +93,7 @@ internal sealed class FpsMeter : MonoBehaviour
     private void CalculateFps()
     {
         // frames is at least 1 here, since it is raised before the check.
-        this.fps = this.accum / (this.frames); // Rate  = frames / time
+        this.fps = this.accum / this.frames; // Rate  = frames / time
         // Any overshoot past the interval is dropped, not carried into the next one.
         this.timeLeft = this.updateInterval;
         this.accum = 0.0f;

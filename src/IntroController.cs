@@ -19,12 +19,12 @@ internal sealed class IntroController : MonoBehaviour
     {
         get
         {
-            if ((IntroController.instance != null))
+            if (IntroController.instance != null)
             {
                 return (IntroController.instance);
             }
-            IntroController.instance = ((UnityEngine.Object.FindObjectOfType(typeof(IntroController)) as IntroController));
-            if ((IntroController.instance != null))
+            IntroController.instance = UnityEngine.Object.FindObjectOfType(typeof(IntroController)) as IntroController;
+            if (IntroController.instance != null)
             {
                 return (IntroController.instance);
             }

@@ -43,12 +43,12 @@ internal sealed class ThemeGenerator : MonoBehaviour
     {
         get
         {
-            if ((ThemeGenerator.instance != null))
+            if (ThemeGenerator.instance != null)
             {
                 return (ThemeGenerator.instance);
             }
-            ThemeGenerator.instance = ((UnityEngine.Object.FindObjectOfType(typeof(ThemeGenerator)) as ThemeGenerator));
-            if ((ThemeGenerator.instance != null))
+            ThemeGenerator.instance = UnityEngine.Object.FindObjectOfType(typeof(ThemeGenerator)) as ThemeGenerator;
+            if (ThemeGenerator.instance != null)
             {
                 return (ThemeGenerator.instance);
             }

@@ -20,12 +20,12 @@ internal sealed class ThemeSystem : MonoBehaviour
     {
         get
         {
-            if ((ThemeSystem.instance != null))
+            if (ThemeSystem.instance != null)
             {
                 return (ThemeSystem.instance);
             }
-            ThemeSystem.instance = ((UnityEngine.Object.FindObjectOfType(typeof(ThemeSystem)) as ThemeSystem));
-            if ((ThemeSystem.instance != null))
+            ThemeSystem.instance = UnityEngine.Object.FindObjectOfType(typeof(ThemeSystem)) as ThemeSystem;
+            if (ThemeSystem.instance != null)
             {
                 return (ThemeSystem.instance);
             }

@@ -30,12 +30,12 @@ internal sealed class Tutorial : MonoBehaviour
     {
         get
         {
-            if ((Tutorial.instance != null))
+            if (Tutorial.instance != null)
             {
                 return (Tutorial.instance);
             }
-            Tutorial.instance = ((UnityEngine.Object.FindObjectOfType(typeof(Tutorial)) as Tutorial));
-            if ((Tutorial.instance != null))
+            Tutorial.instance = UnityEngine.Object.FindObjectOfType(typeof(Tutorial)) as Tutorial;
+            if (Tutorial.instance != null)
             {
                 return (Tutorial.instance);
             }
