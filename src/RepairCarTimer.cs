@@ -58,7 +58,7 @@ internal sealed class RepairCarTimer : MonoBehaviour
     {
         passedTime = Time.time;
         currentValue = CountdownValue;
-        CountdownLabel.text = currentValue.ToString(); ;
+        CountdownLabel.text = currentValue.ToString();
     }
 
     /// <summary>

@@ -48,7 +48,7 @@ internal sealed class RepairCountdown : MonoBehaviour
     {
         passedTime = Time.time;
         currentValue = CountdownValue;
-        CountdownLabel.text = currentValue.ToString(); ;
+        CountdownLabel.text = currentValue.ToString();
     }
 
     /// <summary>

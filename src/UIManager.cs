@@ -531,7 +531,7 @@ public class UIManager : MonoBehaviour
     {
         // Copies the HUD text rather than recomputing, so it shows the distance from the last
         // Update.
-        GoDistanceLabel.text = CurrentDistanceLabel.text; ;
+        GoDistanceLabel.text = CurrentDistanceLabel.text;
 
         if (IsBestDistance())
         {
