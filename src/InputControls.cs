@@ -76,8 +76,8 @@ public class InputControls : MonoBehaviour
     {
         get
         {
-            // Stored as the enum's integer value. A missing key reads as Button (0).
-            return (InputTypes) PlayerPrefs.GetInt("InputType", 0);
+            // Stored as the enum's integer value. A missing key reads as Button.
+            return (InputTypes) PlayerPrefs.GetInt("InputType", (int) InputTypes.Button);
         }
         set
         {
@@ -326,7 +326,7 @@ public class InputControls : MonoBehaviour
     internal void SetVehicleInputsTo(bool isActive)
     {
         IsVehicleInputEnable = isActive;
-        ActiveInputValue = isActive ? 0f : 0f;
+        ActiveInputValue = 0f;
         CarMain.canSendInput = isActive;
     }
 

@@ -381,8 +381,8 @@ public class PlayerCarData : MonoBehaviour
 
 	internal void SetRepairCost()
 	{
-		// The cast truncates, so a distance of 1234.5 gives a repair cost of 123.
-		CurrentRepairCost= (int) (UIManager.Instance.CurrentDistance / 10);
+		// Integer division truncates, so a distance of 1234 gives a repair cost of 123.
+		CurrentRepairCost= UIManager.Instance.CurrentDistance / 10;
 	}
 	
 	/// <summary>

@@ -263,7 +263,7 @@ sealed internal class PlayerUpgradeControls : MonoBehaviour
                         // The bar value is the saved progress plus this run's score divided by the
                         // target. For example, 0.3 saved plus 350 of 500 points gives 1.0, which
                         // levels up.
-                        ProgressBar.value = ProgressBarValue + (float)ScoreSys.PlayedTotalScore / (float)TargetLevelScore;
+                        ProgressBar.value = ProgressBarValue + (float)ScoreSys.PlayedTotalScore / TargetLevelScore;
                         if (ProgressBar.value >= 1)
                         {
                                 if (LevelNumber < 15)
