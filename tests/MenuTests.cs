@@ -2,7 +2,7 @@ using System.Globalization;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The menu scene's jobs: launch, bus choice, play, options, market, leaderboards, quit, billing.</summary>
+/// <summary>The menu scene: launch, bus choice, play, options, market, leaderboards, quit, billing.</summary>
 public class MenuTests : GameTest
 {
     [Fact]
