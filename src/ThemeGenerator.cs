@@ -207,7 +207,7 @@ internal sealed class ThemeGenerator : MonoBehaviour
         PreviousPart = partToActivate.GetComponent<RoadBehaviour>();
         this.PreviousPart.enabled = true;
         ++currentPartNumber;
-        Vector3 nextPartPosition = new Vector3(lastPartPosition.x, lastPartPosition.y, lastPartLength + this.lastPartPosition.z);
+        Vector3 nextPartPosition = new Vector3(lastPartPosition.x, lastPartPosition.y, lastPartLength + lastPartPosition.z);
         return (ActivatePart(currentPartNumber, nextPartPosition));
     }
 
